@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class DebugReset : MonoBehaviour {
+    private void Awake() {
+        GameObject v = GameObject.Find("VersionNumber");
+        if (v == null)
+        {
+            Application.LoadLevel(0);
+            return;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Alan : Platform
+{
+    float alanFloat = 10;
+}

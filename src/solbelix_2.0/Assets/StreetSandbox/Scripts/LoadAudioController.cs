@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class LoadAudioController : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		Debug.Log ("Loading Audio Controller");
+		Application.LoadLevelAdditive (3);
+	}
+}
