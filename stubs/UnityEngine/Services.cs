@@ -1,0 +1,230 @@
+// Stand-in for Unity (UnityEngine): Time, Input, PlayerPrefs, Application, Screen, Resources, Debug and the asset types.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float time, deltaTime, unscaledTime, unscaledDeltaTime, fixedTime;
+		public static float timeScale = 1f, fixedDeltaTime = 0.02f;
+		public static int frameCount;
+		public static float timeSinceLevelLoad { get { return time; } }
+		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = 0; timeScale = 1f; frameCount = 0; }
+	}
+
+	public enum KeyCode
+	{
+		None, Backspace, Tab, Return, Escape, Space,
+		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		UpArrow, DownArrow, RightArrow, LeftArrow,
+		RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+		Keypad0, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9, KeypadEnter,
+		Comma, Period, Slash, Semicolon, Quote, LeftBracket, RightBracket, Minus, Equals, Backslash
+	}
+
+	public static class Input
+	{
+		static HashSet<object> held = new HashSet<object>(), thisFrame = new HashSet<object>(), lastFrame = new HashSet<object>();
+		static Dictionary<string, float> axes = new Dictionary<string, float>();
+
+		/// Host calls: press or release a key or a named button, set a named axis.
+		public static void SetKey(KeyCode key, bool down) { if (down) held.Add(key); else held.Remove(key); }
+		public static void SetButton(string name, bool down) { if (down) held.Add(name); else held.Remove(name); }
+		public static void SetAxis(string name, float value) { axes[name] = value; }
+
+		internal static void BeginFrame() { lastFrame = thisFrame; thisFrame = new HashSet<object>(held); }
+		internal static void Clear() { held.Clear(); thisFrame.Clear(); lastFrame.Clear(); axes.Clear(); }
+
+		public static bool GetKey(KeyCode key) { return thisFrame.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return thisFrame.Contains(key) && !lastFrame.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return !thisFrame.Contains(key) && lastFrame.Contains(key); }
+		public static bool GetButton(string name) { return thisFrame.Contains(name); }
+		public static bool GetButtonDown(string name) { return thisFrame.Contains(name) && !lastFrame.Contains(name); }
+		public static bool GetButtonUp(string name) { return !thisFrame.Contains(name) && lastFrame.Contains(name); }
+		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
+		public static float GetAxisRaw(string name) { return GetAxis(name); }
+		public static bool anyKeyDown { get { return thisFrame.Any(k => !lastFrame.Contains(k)); } }
+		public static string[] GetJoystickNames() { return new string[0]; }
+		public static void ResetInputAxes() { axes.Clear(); lastFrame = new HashSet<object>(thisFrame); }
+	}
+
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, object> values;
+		static string File { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
+
+		static Dictionary<string, object> Values
+		{
+			get
+			{
+				if (values != null) return values;
+				values = new Dictionary<string, object>();
+				if (System.IO.File.Exists(File))
+					foreach (string line in System.IO.File.ReadAllLines(File))
+					{
+						string[] p = line.Split('\t');
+						if (p.Length < 3) continue;
+						string v = Uri.UnescapeDataString(p[2]);
+						values[Uri.UnescapeDataString(p[1])] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : p[0] == "f" ? (object)float.Parse(v, CultureInfo.InvariantCulture) : v;
+					}
+				return values;
+			}
+		}
+		/// Host call: drop the values held in memory, as a quit without saving does.
+		internal static void Forget() { values = null; }
+
+		public static void SetInt(string key, int value) { Values[key] = value; }
+		public static void SetFloat(string key, float value) { Values[key] = value; }
+		public static void SetString(string key, string value) { Values[key] = value; }
+		public static int GetInt(string key, int defaultValue = 0) { object v; return Values.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
+		public static float GetFloat(string key, float defaultValue = 0f) { object v; return Values.TryGetValue(key, out v) && v is float f ? f : defaultValue; }
+		public static string GetString(string key, string defaultValue = "") { object v; return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
+		public static bool HasKey(string key) { return Values.ContainsKey(key); }
+		public static void DeleteKey(string key) { Values.Remove(key); }
+		public static void DeleteAll() { Values.Clear(); }
+		public static void Save()
+		{
+			Directory.CreateDirectory(Application.persistentDataPath);
+			System.IO.File.WriteAllLines(File, Values.Select(p => (p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t" + Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(Convert.ToString(p.Value, CultureInfo.InvariantCulture))));
+		}
+	}
+
+	public static class Application
+	{
+		static string dataPath = Path.Combine(Path.GetTempPath(), "skyscraper-brawler");
+		/// The host may point this at a folder; PlayerPrefs then reads its file from there.
+		public static string persistentDataPath { get { return dataPath; } set { dataPath = value; PlayerPrefs.Forget(); } }
+		public static int loadedLevel = -1;
+		public static bool isQuitting;
+		public static bool isEditor { get { return false; } }
+		public static void LoadLevel(int index) { World.Load(index, true, null); }
+		public static void LoadLevelAdditive(int index) { World.Load(index, false, null); }
+		public static AsyncOperation LoadLevelAdditiveAsync(int index) { AsyncOperation op = new AsyncOperation(); World.Load(index, false, op); return op; }
+		public static void Quit() { isQuitting = true; Debug.Log("Application.Quit"); }
+	}
+
+	public static class Screen
+	{
+		public static int width = 1920, height = 1080;
+		public static bool fullScreen = true, lockCursor;
+		public static Resolution[] resolutions = { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
+		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+	}
+
+	public class TextAsset : Object
+	{
+		public string text { get; private set; }
+		public TextAsset(string text) { this.text = text; }
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+		public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
+	}
+
+	public static class Resources
+	{
+		/// Reads src/Assets/Resources as copied beside the build: a TextAsset per text file, a placeholder Sprite per image.
+		static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Assets", "Resources"); } }
+		static readonly string[] images = { ".png", ".jpg", ".psd", ".tga" };
+
+		static Object Read(string file, Type type)
+		{
+			bool image = images.Contains(Path.GetExtension(file).ToLowerInvariant());
+			Object o = null;
+			if (type.IsAssignableFrom(typeof(TextAsset)) && !image) o = new TextAsset(File.ReadAllText(file));
+			else if (type.IsAssignableFrom(typeof(Sprite)) && image) o = Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
+			else if (type.IsAssignableFrom(typeof(Texture2D)) && image) o = new Texture2D(64, 64);
+			if (o != null) o.name = Path.GetFileNameWithoutExtension(file);
+			return o;
+		}
+
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static Object Load(string path, Type type)
+		{
+			string dir = Path.Combine(Root, Path.GetDirectoryName(path));
+			if (!Directory.Exists(dir)) return null;
+			return Directory.GetFiles(dir, Path.GetFileName(path) + ".*").Select(f => Read(f, type)).FirstOrDefault(o => o != null);
+		}
+		public static T[] LoadAll<T>(string path) where T : Object
+		{
+			string dir = Path.Combine(Root, path);
+			if (!Directory.Exists(dir)) return new T[0];
+			return Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal).Select(f => Read(f, typeof(T))).OfType<T>().ToArray();
+		}
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
+	}
+
+	public static class JsonUtility
+	{
+		/// Fills the public and [SerializeField] fields of an object from JSON, as the data assets are read.
+		public static void FromJsonOverwrite(string json, object objectToOverwrite)
+		{
+			using (JsonDocument doc = JsonDocument.Parse(json)) Fill(doc.RootElement, objectToOverwrite);
+		}
+
+		static void Fill(JsonElement e, object target)
+		{
+			foreach (JsonProperty p in e.EnumerateObject())
+				for (Type t = target.GetType(); t != null; t = t.BaseType)
+				{
+					System.Reflection.FieldInfo f = t.GetField(p.Name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+					if (f == null) continue;
+					f.SetValue(target, Value(p.Value, f.FieldType));
+					break;
+				}
+		}
+
+		static object Value(JsonElement e, Type type)
+		{
+			if (type == typeof(string)) return e.GetString();
+			if (type.IsEnum) return e.ValueKind == JsonValueKind.String ? Enum.Parse(type, e.GetString()) : Enum.ToObject(type, e.GetInt32());
+			if (type.IsPrimitive) return type == typeof(bool) ? e.GetBoolean() : Convert.ChangeType(e.GetDouble(), type, CultureInfo.InvariantCulture);
+			if (type.IsArray)
+			{
+				JsonElement[] items = e.EnumerateArray().ToArray();
+				Array a = Array.CreateInstance(type.GetElementType(), items.Length);
+				for (int i = 0; i < items.Length; i++) a.SetValue(Value(items[i], type.GetElementType()), i);
+				return a;
+			}
+			if (typeof(System.Collections.IList).IsAssignableFrom(type))
+			{
+				System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(type);
+				foreach (JsonElement item in e.EnumerateArray()) list.Add(Value(item, type.GetGenericArguments()[0]));
+				return list;
+			}
+			object o = Activator.CreateInstance(type, true);
+			Fill(e, o);
+			return o;
+		}
+	}
+
+	public static class Debug
+	{
+		public static void Log(object message) { Console.WriteLine(message); }
+		public static void Log(object message, Object context) { Console.WriteLine(message); }
+		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
+		public static void LogWarning(object message, Object context) { LogWarning(message); }
+		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
+		public static void LogError(object message, Object context) { LogError(message); }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
+	}
+
+	public static class Gizmos
+	{
+		public static Color color;
+		public static void DrawWireCube(Vector3 center, Vector3 size) { }
+		public static void DrawLine(Vector3 from, Vector3 to) { }
+		public static void DrawWireSphere(Vector3 center, float radius) { }
+	}
+}

@@ -1,0 +1,119 @@
+// Stand-in for Unity (UnityEngine): Transform and RectTransform.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum Space { World, Self }
+
+	public class Transform : Component, IEnumerable
+	{
+		[System.NonSerialized] internal Transform parentTransform;
+		[System.NonSerialized] internal List<Transform> children = new List<Transform>();
+		public Vector3 localPosition;
+		public Quaternion localRotation = Quaternion.identity;
+		public Vector3 localScale = Vector3.one;
+
+		internal void CopyPose(Transform t) { localPosition = t.localPosition; localRotation = t.localRotation; localScale = t.localScale; }
+
+		public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
+		public void SetParent(Transform p) { SetParent(p, true); }
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			Vector3 pos = position, scale = lossyScale;
+			Quaternion rot = rotation;
+			bool wasActive = gameObject.activeInHierarchy, wasInScene = gameObject.InScene;
+			if (parentTransform != null) parentTransform.children.Remove(this);
+			parentTransform = p;
+			if (p != null) p.children.Add(this);
+			if (worldPositionStays)
+			{
+				localScale = p == null ? scale : Vector3.Scale(scale, Inverse(p.lossyScale));
+				rotation = rot;
+				position = pos;
+			}
+			if (gameObject.InScene && (!wasInScene || wasActive != gameObject.activeInHierarchy)) World.ActivationChanged(gameObject, gameObject.activeInHierarchy);
+		}
+
+		static Vector3 Inverse(Vector3 s) { return new Vector3(s.x == 0 ? 0 : 1 / s.x, s.y == 0 ? 0 : 1 / s.y, s.z == 0 ? 0 : 1 / s.z); }
+
+		public Vector3 lossyScale { get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); } }
+		public Quaternion rotation
+		{
+			get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
+			set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+		}
+		public Vector3 position
+		{
+			get { return parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition); }
+			set { localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
+		}
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+		public Vector3 up
+		{
+			get { return rotation * Vector3.up; }
+			set { rotation = Quaternion.Euler(0, 0, Mathf.Atan2(-value.x, value.y) * Mathf.Rad2Deg); }
+		}
+		public Vector3 right { get { return rotation * Vector3.right; } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
+
+		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+		public Vector3 InverseTransformPoint(Vector3 p) { return Vector3.Scale(Inverse(lossyScale), Quaternion.Inverse(rotation) * (p - position)); }
+		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+		public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
+
+		public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
+		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+		public void Rotate(Vector3 axis, float angle) { Rotate(axis * angle); }
+		public void Translate(Vector3 t) { position += rotation * t; }
+		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+		public void LookAt(Vector3 p) { }
+
+		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
+		public int childCount { get { return children.Count; } }
+		public Transform GetChild(int index) { return children[index]; }
+		public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
+		public void SetAsLastSibling() { if (parentTransform != null) { parentTransform.children.Remove(this); parentTransform.children.Add(this); } }
+		public void SetAsFirstSibling() { if (parentTransform != null) { parentTransform.children.Remove(this); parentTransform.children.Insert(0, this); } }
+		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentTransform) if (t == p) return true; return false; }
+		public Transform Find(string n)
+		{
+			string[] parts = n.Split(new[] { '/' }, 2);
+			Transform c = children.Find(t => t.name == parts[0]);
+			return c == null || parts.Length == 1 ? c : c.Find(parts[1]);
+		}
+		public Transform FindChild(string n) { return Find(n); }
+		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
+	}
+
+	public class RectTransform : Transform
+	{
+		public enum Axis { Horizontal, Vertical }
+		public Vector2 sizeDelta = new Vector2(100, 100);
+		public Vector2 pivot = new Vector2(0.5f, 0.5f);
+		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f);
+		public Vector2 offsetMin, offsetMax;
+
+		public Vector2 anchoredPosition
+		{
+			get { return new Vector2(localPosition.x, localPosition.y); }
+			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+		}
+		public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
+		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
+		public void SetSizeWithCurrentAnchors(Axis axis, float size)
+		{
+			if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size;
+		}
+		public void GetWorldCorners(Vector3[] corners)
+		{
+			Rect r = rect;
+			corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
+			corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
+			corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
+			corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
+		}
+	}
+}
