@@ -143,13 +143,15 @@ namespace UnityEngine
 				if (body.angularVelocity != 0) body.transform.Rotate(0, 0, body.angularVelocity * dt);
 			}
 			Collider2D[] all = Object.FindObjectsOfType<Collider2D>().Where(c => c.Live).ToArray();
+			Bounds[] bounds = all.Select(c => c.bounds).ToArray();
+			Rigidbody2D[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
 			HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
 			for (int i = 0; i < all.Length; i++)
 				for (int j = i + 1; j < all.Length; j++)
 				{
 					Collider2D a = all[i], b = all[j];
-					Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-					if ((ra == null && rb == null) || ra == rb || !a.bounds.Intersects(b.bounds)) continue;
+					Rigidbody2D ra = bodies[i], rb = bodies[j];
+					if ((ra == null && rb == null) || ra == rb || !bounds[i].Intersects(bounds[j])) continue;
 					now.Add((a, b));
 					if (touching.Contains((a, b))) continue;
 					if (a.isTrigger || b.isTrigger)

@@ -3,12 +3,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine.UI
 {
+	[RequireComponent(typeof(RectTransform)), RequireComponent(typeof(CanvasRenderer))]
 	public class Graphic : MonoBehaviour
 	{
 		public Color color = Color.white;
 		public Material material;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
-		public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); } }
+		public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>(); } }
 		public Material materialForRendering { get { return material; } }
 		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
 		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color.a = alpha; }

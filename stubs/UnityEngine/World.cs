@@ -67,7 +67,7 @@ namespace UnityEngine
 		internal static List<Action> loadQueue = new List<Action>();
 		internal static Dictionary<int, Action> scenes = new Dictionary<int, Action>();
 		internal static List<MonoBehaviour> pendingAwake;
-		static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
 		internal static Func<bool> NextFrame() { int frame = Time.frameCount; return () => Time.frameCount == frame; }
 
@@ -80,7 +80,7 @@ namespace UnityEngine
 
 		internal static MethodInfo Method(Type type, string name)
 		{
-			string key = type.FullName + ":" + name;
+			(Type, string) key = (type, name);
 			if (!methods.TryGetValue(key, out MethodInfo m))
 			{
 				for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
