@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using DG.Tweening;
 
 public class MotionShadow : MonoBehaviour {
     public SpriteRenderer _target;
@@ -26,6 +27,21 @@ public class MotionShadow : MonoBehaviour {
             go.SetActive(false);
         }
         InvokeRepeating("Swap", 0f, _duration / _count);
+    }
+
+    void Swap ()
+    {
+        if (!active) return;
+        SpriteRenderer s = sprites[currentIndex];
+        currentIndex = (currentIndex + 1) % _count;
+        s.sprite = _target.sprite;
+        s.transform.position = _target.transform.position;
+        s.transform.rotation = _target.transform.rotation;
+        s.transform.localScale = _target.transform.lossyScale;
+        s.color = _startColor;
+        s.gameObject.SetActive(true);
+        s.DOKill();
+        s.DOColor(_endColor, _duration).OnComplete(() => Remove(s));
     }
 
     void Remove (SpriteRenderer s)

@@ -69,6 +69,17 @@ public partial class LevelSelectController : MonoBehaviour
         selectionZoneCursor.SetParent(selections[index], false);
     }
 
+    void Select()
+    {
+        PlaceCursor(currentSelection);
+        LocationData.LocationInfo info = currentSelection < locationInfo.levels.Length ? locationInfo.levels[currentSelection] : defaultLocationInfo;
+        bgImage.sprite = info.previewImageBackground;
+        buildingImage.sprite = info.previewImageBuilding;
+        buildingData.text = info.buildingName[LanguageManager.language];
+        Vector2 pinPos;
+        map.CenterOnLocation(currentSelection, null, out pinPos);
+    }
+
     void SetUpCursor()
     {
         for (int i = 0; i < cursorIcons.Length; i++)
@@ -107,7 +118,7 @@ public partial class LevelSelectController : MonoBehaviour
 
     void Update()
     {
-        AxisResult axisResult = FrontEndInput.inst.GetAxis(Game.inst.controlPlayerIndex);
+        AxisResult axisResult = FrontEndInput.inst.GetAxis(Game.inst.controlPlayerIndex, false);
         AxisResult axisResultY = FrontEndInput.inst.GetAxis(Game.inst.controlPlayerIndex,  true);
         hAxis = 0;
         vAxis = 0;

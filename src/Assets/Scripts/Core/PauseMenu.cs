@@ -58,7 +58,7 @@ public class PauseMenu : MonoBehaviour {
 
 	System.Collections.IEnumerator QuitBox()
 	{
-		while(_warningBox.Result == WarningBox.WarningBoxResult.none)
+		while(_warningBox.Result == WarningBox.WarningBoxResult.nonSet)
 		{
 			yield return null;
 		}
@@ -79,7 +79,7 @@ public class PauseMenu : MonoBehaviour {
 
 	System.Collections.IEnumerator RestartBox()
 	{
-		while(_warningBox.Result == WarningBox.WarningBoxResult.none)
+		while(_warningBox.Result == WarningBox.WarningBoxResult.nonSet)
 		{
 			yield return null;
 		}

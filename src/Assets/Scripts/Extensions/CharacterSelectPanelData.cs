@@ -64,6 +64,15 @@ public partial class CharacterSelectPanelData : MonoBehaviour {
 		CancelInvoke("Cycle");
 	}
 
+	public virtual void SwapCharacter(int c){
+		StopCycling();
+		portrait.sprite = game.characters[c].characterFull;
+		characterName.sprite = game.characters[c].characterName;
+		portrait.transform.DOKill();
+		portrait.transform.position = originalPosition;
+		portrait.transform.DOMoveX(originalPosition.x + (int)slideDirection * portrait.rectTransform.rect.width, 0.25f).From();
+	}
+
 	public virtual void Select(int charIndex){
 		pressJump.Hide();
 		flashAmount = 1;

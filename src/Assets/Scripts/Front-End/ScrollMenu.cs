@@ -59,6 +59,37 @@ public class ScrollMenu : MonoBehaviour {
         SetUpMenu();
     }
 
+    //input is read from the frame after the menu is enabled, so the press that opened it does not also act on it
+    private bool wasEnabled, xToggle, yToggle;
+    void Update() {
+        bool ready = menuEnabled && wasEnabled;
+        wasEnabled = menuEnabled;
+        if (!ready) {
+            return;
+        }
+        AxisResult y = FrontEndInput.inst.GetAnyAxis(true);
+        AxisResult x = FrontEndInput.inst.GetAnyAxis(false);
+        if (y != null && Mathf.Abs(y.value) > 0.8f && !yToggle) {
+            Change();
+            activeMenuOpt = (activeMenuOpt - (int)Mathf.Sign(y.value) + menuOptions.Count) % menuOptions.Count;
+            menuOptions[activeMenuOpt].SetTexture(_selectedMaterial);
+        }
+        if (x != null && Mathf.Abs(x.value) > 0.8f && !xToggle) {
+            menuOptions[activeMenuOpt].Change((int)Mathf.Sign(x.value));
+        }
+        yToggle = y != null && Mathf.Abs(y.value) > 0.8f;
+        xToggle = x != null && Mathf.Abs(x.value) > 0.8f;
+
+        if (FrontEndInput.inst.GetAnyJumpButton()) {
+            MenuOwner = FrontEndInput.inst.GetPlayerIndex();
+            menuOptions[activeMenuOpt].Activate();
+        }
+        else if (FrontEndInput.inst.GetAnyCancelButton() && _isClosable && parentMenu != null) {
+            menuEnabled = wasEnabled = false;
+            parentMenu.CloseSubMenu(this);
+        }
+    }
+
     private void SetUpMenu() {
         MenuOption[] options = GetComponentsInChildren<MenuOption>();
 

@@ -1,0 +1,6 @@
+namespace UMP.Prototype {
+    public enum MenuType {
+        NORMAL,
+        RESUME
+    }
+}

@@ -1,0 +1,5 @@
+public enum AILevel {
+	easy,
+	medium,
+	hard
+}
