@@ -100,7 +100,7 @@ public class GameProgress : MonoBehaviour
         }
         else
         {
-            roundIntroController.DoIntro(currentRound);
+            roundIntroController.DoIntro(currentRound, false);
         }
     }
     
@@ -136,14 +136,14 @@ public class GameProgress : MonoBehaviour
 
                         roundIntroController.HideFight();
                         roundIntroController._endGameSingle._fullMenu.gameObject.SetActive(true);
-                        roundIntroController._endGameSingle.Activate();
+                        roundIntroController._endGameSingle.Activate(null);
                     }
                 }
                 else
                 {
                     roundIntroController.HideFight();
                     roundIntroController._endGameMulti._fullMenu.gameObject.SetActive(true);
-                    roundIntroController._endGameMulti.Activate();
+                    roundIntroController._endGameMulti.Activate(null);
                 }
             }
         }
