@@ -143,8 +143,8 @@ namespace UnityEngine
 	{
 		public RuntimeAnimatorController runtimeAnimatorController;
 		public float speed = 1f;
-		string state = "";
-		float stateStart;
+		[System.NonSerialized] string state = "";
+		[System.NonSerialized] float stateStart = Time.time;
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 
 		public static int StringToHash(string name) { return name.GetHashCode(); }

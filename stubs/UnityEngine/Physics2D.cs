@@ -10,6 +10,7 @@ namespace UnityEngine
 	{
 		public bool isTrigger;
 		public Vector2 offset;
+		public Collider2D() { Physics2D.all.Add(this); }
 		public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
 		protected virtual Vector2 LocalSize { get { return Vector2.zero; } }
 
@@ -17,11 +18,11 @@ namespace UnityEngine
 		{
 			get
 			{
-				Vector2 half = LocalSize * 0.5f;
-				Bounds b = new Bounds(transform.TransformPoint(offset), Vector3.zero);
-				for (int i = 0; i < 4; i++)
-					b.Encapsulate(transform.TransformPoint(offset + new Vector2(i % 2 == 0 ? -half.x : half.x, i < 2 ? -half.y : half.y)));
-				return b;
+				Vector3 position, scale;
+				Quaternion rotation;
+				transform.GetWorldPose(out position, out rotation, out scale);
+				Vector3 x = rotation * new Vector3(LocalSize.x * scale.x * 0.5f, 0), y = rotation * new Vector3(0, LocalSize.y * scale.y * 0.5f);
+				return new Bounds(position + rotation * Vector3.Scale(scale, offset), new Vector3(Mathf.Abs(x.x) + Mathf.Abs(y.x), Mathf.Abs(x.y) + Mathf.Abs(y.y)) * 2);
 			}
 		}
 		internal bool Live { get { return enabled && !destroyed && gameObject.activeInHierarchy && gameObject.InScene; } }
@@ -75,10 +76,14 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = ~4;
 		public static Vector2 gravity = new Vector2(0, -9.81f);
 		static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+		internal static List<Collider2D> all = new List<Collider2D>();
 
-		static IEnumerable<Collider2D> Colliders(int layerMask)
+		static List<Collider2D> Colliders(int layerMask)
 		{
-			return Object.FindObjectsOfType<Collider2D>().Where(c => c.Live && (layerMask & (1 << c.gameObject.layer)) != 0);
+			List<Collider2D> found = new List<Collider2D>();
+			foreach (Collider2D c in all)
+				if (!c.destroyed && (layerMask & (1 << c.gameObject.layer)) != 0 && c.Live) found.Add(c);
+			return found;
 		}
 
 		/// The nearest box the ray crosses within distance, with the point and the normal of the face it enters.
@@ -132,6 +137,8 @@ namespace UnityEngine
 			}).ToArray();
 		}
 
+		internal static void Clear() { all.Clear(); touching.Clear(); }
+
 		/// One fixed step: bodies move by velocity and gravity, then new overlaps send their enter messages.
 		internal static void Step(float dt)
 		{
@@ -142,14 +149,15 @@ namespace UnityEngine
 				body.transform.position += (Vector3)(body.velocity * dt);
 				if (body.angularVelocity != 0) body.transform.Rotate(0, 0, body.angularVelocity * dt);
 			}
-			Collider2D[] all = Object.FindObjectsOfType<Collider2D>().Where(c => c.Live).ToArray();
-			Bounds[] bounds = all.Select(c => c.bounds).ToArray();
-			Rigidbody2D[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
+			all.RemoveAll(c => c.destroyed);
+			Collider2D[] live = Colliders(~0).ToArray();
+			Bounds[] bounds = live.Select(c => c.bounds).ToArray();
+			Rigidbody2D[] bodies = live.Select(c => c.attachedRigidbody).ToArray();
 			HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
-			for (int i = 0; i < all.Length; i++)
-				for (int j = i + 1; j < all.Length; j++)
+			for (int i = 0; i < live.Length; i++)
+				for (int j = i + 1; j < live.Length; j++)
 				{
-					Collider2D a = all[i], b = all[j];
+					Collider2D a = live[i], b = live[j];
 					Rigidbody2D ra = bodies[i], rb = bodies[j];
 					if ((ra == null && rb == null) || ra == rb || !bounds[i].Intersects(bounds[j])) continue;
 					now.Add((a, b));

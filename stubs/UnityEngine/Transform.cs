@@ -58,6 +58,17 @@ namespace UnityEngine
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
+		internal void GetWorldPose(out Vector3 pos, out Quaternion rot, out Vector3 scale)
+		{
+			pos = localPosition; rot = localRotation; scale = localScale;
+			for (Transform p = parentTransform; p != null; p = p.parentTransform)
+			{
+				pos = p.localPosition + p.localRotation * Vector3.Scale(p.localScale, pos);
+				rot = p.localRotation * rot;
+				scale = Vector3.Scale(p.localScale, scale);
+			}
+		}
+
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p) { return Vector3.Scale(Inverse(lossyScale), Quaternion.Inverse(rotation) * (p - position)); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }

@@ -353,6 +353,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Clear();
 			PlayerPrefs.Forget();
+			Physics2D.Clear();
 			Application.loadedLevel = -1;
 		}
 	}

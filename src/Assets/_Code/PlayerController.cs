@@ -307,6 +307,8 @@ public class PlayerController : MonoBehaviour {
 
 		if (IsDead()) {
 			anim.Play("Dead");
+			// ranked loser first
+			Game.inst.currentGame.playerOrder.Add(playerIndex);
 			Game.inst.RemovePlayer();
 		}
 	}
