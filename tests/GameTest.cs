@@ -1,6 +1,7 @@
 // Test helpers: every test starts from an empty world, with its own PlayerPrefs folder, a fixed seed and the example's scenes.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -19,6 +20,8 @@ public abstract class GameTest : IDisposable
 		ControlBinder.ResetControllerBindings();
 		TextFlyIn.ResetDelegates();
 		SteamManager.Initialized = false;
+		Steamworks.SteamUserStats.Achieved.Clear();
+		((System.Collections.IList)typeof(TrophyManager).GetField("awarded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		Scenes.Register();
 	}
 
