@@ -76,6 +76,7 @@ public static class Scenes
 	public static Game MakeGame()
 	{
 		Game game = Make<Game>("Game");
+		game.tag = "GameController";
 		JsonUtility.FromJsonOverwrite(Data("Data/Players.json"), game);
 		JsonUtility.FromJsonOverwrite(Data("Data/Characters.json"), game);
 		foreach (PlayerSetup p in game.players)
@@ -146,6 +147,7 @@ public static class Scenes
 		hud.bgRef = Image("Background", t);
 		hud.portraitRef = Image("Portrait", t);
 		hud.deadCross = Image("Dead Cross", t);
+		hud.deadCross.enabled = false;
 		hud.healthBar = Image("Health", t);
 		hud.healthBar.rectTransform.sizeDelta = new Vector2(200, 20);
 		hud.comboBar = Image("Combo", t);
@@ -214,6 +216,7 @@ public static class Scenes
 			("CONTINUE", handler.ContinueGame), ("NEW GAME", handler.NewGame), ("MULTIPLAYER", handler.MultiplayerGame),
 			("HOW TO PLAY", handler.LoadHowToPlay), ("CREDITS", handler.LoadCredits), ("QUIT", handler.Quit));
 		menu.menuType = MenuType.RESUME;
+		menu._defaultMenuOption = menu.GetComponentsInChildren<MenuOption>()[1];
 		handler._warningBox = Warning(canvas.transform);
 		PressStart start = Make<PressStart>("Press Start", canvas.transform);
 		Text("Text", start.transform, "PRESS START");
@@ -247,6 +250,7 @@ public static class Scenes
 		ground.tag = "Ground";
 		ground.gameObject.layer = statics;
 		ground.moveSpeed = new Vector3(0f, 1f, 0f);
+		ground.bounceHeightOffset = 1.5f;
 		ground.transform.position = new Vector3(0f, -1f, 0f);
 		ground.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(60f, 2f);
 		ground.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
@@ -275,10 +279,13 @@ public static class Scenes
 		{
 			o.gameObject.layer = platforms;
 			o.gameObject.AddComponent<SpriteRenderer>().sprite = Art();
-			o.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
+			Rigidbody2D body = o.gameObject.AddComponent<Rigidbody2D>();
+			body.isKinematic = true;
+			body.mass = o == plank ? 1f : 20f;
 			o.gameObject.AddComponent<BoxCollider2D>().size = o == plank ? new Vector2(5f, 0.5f) : new Vector2(1f, 1f);
 			o.GetComponent<Platform>().additionalFallSpeed = 0.5f;
 		}
+		danger.tag = "Dangerous";
 		building.buildingDataSets = new[] { new BuildingGenerator.BuildingData
 		{
 			name = "Girders and objects", objects = new[] { plank, small.transform, danger.transform },
@@ -353,8 +360,7 @@ public static class Scenes
 		Make<GameProgress>("Game Progress").roundIntroController = intro;
 
 		PauseMenu pause = Make<PauseMenu>("Pause Menu", t);
-		pause.menuPanel = new GameObject("Pause Panel");
-		pause.menuPanel.transform.SetParent(pause.transform, false);
+		pause.menuPanel = Image("Pause Panel", pause.transform).gameObject;
 		pause._headerPanel = Text("Header", pause.menuPanel.transform);
 		pause.scrollMenu = Menu("Pause Options", pause.menuPanel.transform, ("RESUME", pause.Resume), ("RESTART", pause.Restart), ("QUIT", pause.Quit));
 		pause._warningBox = Warning(t);

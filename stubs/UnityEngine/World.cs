@@ -78,13 +78,14 @@ namespace UnityEngine
 			return Scene().Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(c => type.IsInstanceOfType(c) && !c.destroyed);
 		}
 
-		internal static MethodInfo Method(Type type, string name)
+		// a call without a value (Invoke, a bare message) prefers the parameterless overload
+		internal static MethodInfo Method(Type type, string name, bool bare = false)
 		{
-			(Type, string) key = (type, name);
+			(Type, string) key = (type, bare ? name + "()" : name);
 			if (!methods.TryGetValue(key, out MethodInfo m))
 			{
 				for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-					m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
+					m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(x => x.Name == name && x.GetParameters().Length <= 1).OrderBy(x => bare ? x.GetParameters().Length : 0).FirstOrDefault();
 				methods[key] = m;
 			}
 			return m;
@@ -94,7 +95,7 @@ namespace UnityEngine
 		/// Calls a message on one behaviour; a method returning IEnumerator runs as a coroutine.
 		internal static bool Call(MonoBehaviour mb, string name, object value, bool evenIfDisabled)
 		{
-			MethodInfo m = Method(mb.GetType(), name);
+			MethodInfo m = Method(mb.GetType(), name, value == null);
 			if (m == null || mb.destroyed || (!evenIfDisabled && !mb.enabled)) return m != null;
 			object result;
 			try { result = m.Invoke(mb, Args(m, value)); }

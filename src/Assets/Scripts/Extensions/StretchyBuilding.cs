@@ -49,7 +49,7 @@ public class StretchyBuilding : MonoBehaviour {
 				}
 			}
 		}
-		for (int i = 0 ; i < (int)((rec.rect.height-buildingHeight)/fillSprite.bounds.size.y) ; i++){
+		for (int i = 0, n = (int)((rec.rect.height-buildingHeight)/fillSprite.bounds.size.y) ; i < n ; i++){
 			GameObject obj = Instantiate(childPrefab);
 			obj.name = "Building Section";
 			obj.transform.position = rec.anchoredPosition;

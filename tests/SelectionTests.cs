@@ -1,0 +1,439 @@
+// J5-J8: character select (scene 2), single player (4), level select (11), loading screen (13); 2, 4 and 11 built here.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Scenes;
+using Img = UnityEngine.UI.Image;
+
+public class SelectionTests : GameTest
+{
+	CharacterSelect select;
+	GameSetupMenuHandler setup;
+	LevelSelectController levels;
+	SinglePlayerProgress progress;
+
+	public SelectionTests()
+	{
+		Host.RegisterScene(2, () => { Select<CharacterSelectPanelData>(Make<Canvas>("Character Select").transform, 4); SetupMenu(); });
+		Host.RegisterScene(4, SinglePlayer);
+		Host.RegisterScene(11, LevelSelect);
+	}
+
+	static Game G { get { return Game.inst; } }
+	static CharacterSetup Char(int c) { return G.characters[c]; }
+	static int Level { get { return Application.loadedLevel; } }
+
+	// the boot objects and the game manager; jump on the left keyboard joins player 1
+	static void Boot(bool join = true)
+	{
+		Load(0);
+		MakeGame();
+		if (join) Press(KeyCode.LeftShift);
+	}
+
+	// a scene load, then the frame its objects start in
+	static void Open(int scene)
+	{
+		Load(scene);
+		Host.Frame();
+	}
+
+	static void Press(KeyCode key, int times)
+	{
+		for (int i = 0; i < times; i++) Press(key);
+	}
+
+	static void Press(params KeyCode[] keys)
+	{
+		foreach (KeyCode key in keys) GameTest.Press(key);
+	}
+
+	// a row of the four characters and the random box; a portrait panel and a cursor per player
+	void Select<P>(Transform t, int players) where P : CharacterSelectPanelData
+	{
+		select = Make<CharacterSelect>("Select", t);
+		select.characterRowLength = 5;
+		select.charButtons = Enumerable.Range(0, 5).Select(i => Make<RectTransform>("Box " + i, t)).ToArray();
+		select.RandomNameImage = Art();
+		select.characterSelectWidget = select.gameObject.AddComponent<CanvasGroup>();
+		select.pressStart = Text("Press Start", t, "PRESS START");
+		select.selectionCursors = new SelectionCursorData[players];
+		select.characterPanels = new CharacterSelectPanelData[players];
+		for (int i = 0; i < players; i++)
+		{
+			SelectionCursorData c = select.selectionCursors[i] = Image("Cursor", t).gameObject.AddComponent<SelectionCursorData>();
+			c.selectionCursorLeft = c.selectionCursorRight = Art();
+			P p = Make<P>("Panel", t);
+			select.characterPanels[i] = p;
+			p._panelIndex = i;
+			p.portrait = Image("Portrait", p.transform);
+			p.portrait.material = new Material((Shader)null);
+			p.characterName = Image("Name", p.transform);
+			p.pressJump = Text("Press Jump", p.transform, "PRESS JUMP").gameObject.AddComponent<FlashText>();
+		}
+	}
+
+	// the set-up menu: START, then CPU count, CPU level, rounds
+	void SetupMenu()
+	{
+		ScrollMenu menu = Menu("Setup", select.transform.parent, ("START", select.LoadGame));
+		select.setupMenu = menu;
+		setup = menu.gameObject.AddComponent<GameSetupMenuHandler>();
+		setup._characterSelect = select;
+		setup._countMenuOption = Selector("CPUS", 0, setup.ChangeAICount, "0", "1", "2", "3");
+		setup._levelMenuOption = Selector("LEVEL", 1, setup.ChangeAILevel, "EASY", "MEDIUM", "HARD");
+		setup._roundsCount = Selector("ROUNDS", 3, setup.ChangeRoundCount, "0", "1", "2", "3", "4", "5");
+		setup._roundsCount._isCounter = true;
+		setup._roundsCount._min = 1;
+	}
+
+	MenuSelector Selector(string name, int value, System.Action<MenuOption> change, params string[] options)
+	{
+		MenuSelector s = Text(name, setup.transform, name).gameObject.AddComponent<MenuSelector>();
+		s.selectorArea = Text("Value", s.transform);
+		s.options = options;
+		s.defaultOption = value;
+		s.translations = new TranslatableObjectSet[0];
+		s.arrows = new Img[0];
+		s.activateEvent = new ActivateEvent();
+		s.changeEvent = new ChangeEvent();
+		s.changeEvent.AddListener(() => change(s));
+		return s;
+	}
+
+	static SinglePlayerMap Map(Transform t)
+	{
+		SinglePlayerMap map = Make<RectTransform>("Map", t).gameObject.AddComponent<SinglePlayerMap>();
+		map._pins = Enumerable.Range(1, 4).Select(i => Make<RectTransform>("Pin", map.transform)).ToArray();
+		for (int i = 0; i < 4; i++) map._pins[i].localPosition = new Vector3(100 * i + 100, 50, 0);
+		map._pinNameObjects = map._pins.Select(p => Text("City", p)).ToArray();
+		return map;
+	}
+
+	// ---- scene 11 ----
+	void LevelSelect()
+	{
+		Transform t = Make<Canvas>("Level Select").transform;
+		levels = Make<LevelSelectController>("Controller", t);
+		levels.map = Map(t);
+		levels.bgImage = Image("Background", t);
+		levels.buildingImage = Image("Building", t);
+		levels.buildingData = Text("Building Name", t);
+		levels.buildingHeight = Text("Height", t);
+		levels.selectionZoneAnchor = Make<RectTransform>("Zone", t);
+		levels.selectionZoneCursor = Make<RectTransform>("Cursor", t);
+		levels.cursorIcons = Enumerable.Range(0, 4).Select(i => Image("Icon", t)).ToArray();
+		Img box = Scenes.Prefab<Img>("Selection Box");
+		box.rectTransform.sizeDelta = new Vector2(200, 100);
+		levels.selectionBox = box.gameObject;
+		levels.locationInfo = Json<LocationData>("Data/Locations.json");
+		JsonUtility.FromJsonOverwrite(Data("Data/LocationRandom.json"), levels.defaultLocationInfo = new LocationData.LocationInfo());
+	}
+
+	// ---- scene 4: the map, the character select and the stage screen ----
+	void SinglePlayer()
+	{
+		SinglePlayerMap map = Map(Make<Canvas>("Map").transform);
+		Select<CharacterSelectPanelSingle>(Make<Canvas>("Character Select").transform, 1);
+		((CharacterSelectPanelSingle)select.characterPanels[0]).map = map;
+		Transform t = Make<Canvas>("Campaign").transform;
+		progress = Make<SinglePlayerProgress>("Progress", t);
+		progress.levelDataSets = new[] { "Phileas", "Solene", "Jessica", "Kichirou" }.Select(c => Json<LevelContainer>("Data/Levels/" + c + ".json")).ToArray();
+		progress.characterSelect = select;
+		progress.border = Image("Border", t);
+		progress.portraitBack = Image("Back", t);
+		progress.portrait = Image("Portrait", t);
+		progress.playerIndicatorText = Text("P", t);
+		progress.playerNameText = Text("Name", t);
+		progress.playerProgressText = Text("Stage", t);
+		progress.playerProgressText.gameObject.AddComponent<TranslatableString>()._languageStrings = new[] { "STAGE {0}/{1}" };
+		SinglePlayerStage stage = progress.selectStage = Make<SinglePlayerStage>("Stage", t);
+		stage._map = map;
+		Marker m = stage._marker = Image("Marker", stage.transform).gameObject.AddComponent<Marker>();
+		(m._connector = Make<RectTransform>("Connector", m.transform)).sizeDelta = new Vector2(10, 100);
+		(m._box = Make<RectTransform>("Box", m.transform)).sizeDelta = new Vector2(300, 80);
+		m._flag = Image("Flag", m._box);
+		m._text = Text("Text", m._box);
+		m._flagSprites = new[] { Art(), Art(), Art(), Art() };
+		m._locations = Json<LocationData>("Data/Locations.json");
+		NextBox next = stage._nextBox = Make<RectTransform>("Next", stage.transform).gameObject.AddComponent<NextBox>();
+		next._totalFillWidth = 600;
+		next._maskZones = Enumerable.Range(0, 3).Select(i => Image("Face", Make<RectTransform>("Mask", next.transform)).transform.parent as RectTransform).ToArray();
+	}
+
+	Img Face(int mask) { return progress.selectStage._nextBox._maskZones[mask].GetChild(0).GetComponent<Img>(); }
+
+	[Fact]
+	public void J5_CharacterSelect_PlayerJoinsPicksAndSetsUpAIGame()
+	{
+		Boot(false);
+		Open(2);
+		SelectionCursorData cursor = select.selectionCursors[0];
+		CharacterSelectPanelData panel = select.characterPanels[0];
+		Press(KeyCode.LeftShift);
+		Assert.True(cursor.GetComponent<Img>().enabled);
+		Assert.Same(select.charButtons[0], cursor.transform.parent);
+		Assert.Same(Char(0).characterFull, panel.portrait.sprite);
+		Press(KeyCode.D);
+		Assert.Same(select.charButtons[1], cursor.transform.parent);
+		Assert.Same(Char(1).characterName, panel.characterName.sprite);
+		Press(KeyCode.LeftShift);
+		Assert.True(G.players[0].InGame);
+		Assert.Same(Char(1), G.players[0].characterRef);
+		Assert.Equal(0.5f, cursor.GetComponent<Img>().color.a);
+		Assert.Same(Char(1).characterAltPortraits[0], panel.portrait.sprite);
+		Assert.True(select.pressStart.gameObject.activeSelf);
+
+		Press(KeyCode.Space);
+		Assert.True(select.setupMenu.menuEnabled);
+		Assert.Equal(0f, select.characterSelectWidget.alpha);
+		Assert.Equal("1", setup._countMenuOption.selectorArea.text);
+		for (int i = 0; i < 3; i++) Press(KeyCode.S, KeyCode.D);
+		Press(KeyCode.S);
+		Assert.Equal(4, G.NumRounds);
+		Press(KeyCode.LeftShift);
+		Assert.Equal(11, Level);
+		Assert.Equal(3, G.selectedCount);
+		Assert.Equal(0, G.controlPlayerIndex);
+		Assert.All(G.players.Skip(1).Take(2), p => Assert.True(p.InGame && p.IsAI && p.AILevel == AILevel.hard));
+		Assert.False(G.players[3].InGame);
+	}
+
+	[Fact]
+	public void J6_LevelSelect_PicksCityAndHeightAndLoads()
+	{
+		Boot();
+		G.selectedCount = 2;
+		Open(11);
+		Assert.Equal("Random building", levels.buildingData.text);
+		Assert.True(levels.cursorIcons[0].enabled && !levels.cursorIcons[1].enabled);
+		Press(KeyCode.D, 2);
+		Assert.Equal("Sakura Heights", levels.buildingData.text);
+		Assert.Same(levels.selectionZoneAnchor.GetChild(1), levels.selectionZoneCursor.parent);
+		Assert.True(levels.map._pinNameObjects[1].enabled);
+		Press(KeyCode.S);
+		Assert.Equal("300<size=48>m</size>", levels.buildingHeight.text);
+		Press(KeyCode.LeftShift);
+		Assert.Equal(SceneNumbers.inGameStart + (int)Location.Japan, G.CurrentLoadLevel);
+		Assert.Equal(300f, G.NextBuildingHeight);
+		Assert.Equal(13, Level);
+	}
+
+	[Fact]
+	public void J7_LoadingScreen_ShowsTipThenJumpStartsMatch()
+	{
+		Boot(false);
+		G.players[0].InGame = G.players[1].InGame = true;
+		G.players[0].characterRef = Char(0);
+		G.players[1].characterRef = Char(1);
+		G.selectedCount = 2;
+		G.LoadGameMulti(7);
+		Host.Run(2 / 60f);
+		LoadingScreen screen = Object.FindObjectOfType<LoadingScreen>();
+		Assert.Contains(screen._tipArea.text, Data("Text/LoadingTips.txt").Split('\n'));
+		Assert.Equal("LOADING...", screen._headingText.text);
+		Press(KeyCode.LeftShift);
+		Assert.Equal(13, Level);
+		Host.Run(2f);
+		Assert.Equal("PRESS JUMP TO START", screen._headingText.text);
+		Press(KeyCode.LeftShift);
+		Assert.Equal(7, Level);
+		Assert.NotNull(Object.FindObjectOfType<GameProgress>());
+		Assert.Equal(2, G.GetAllPlayers().Count);
+	}
+
+	[Fact]
+	public void J7_HowToPlay_PagesStepThroughBackToMenu()
+	{
+		Boot(false);
+		G.LoadHowToPlay();
+		Host.Run(2 / 60f);
+		LoadingScreen screen = Object.FindObjectOfType<LoadingScreen>();
+		Assert.Equal("HOW TO PLAY 1/6", screen._headingText.text);
+		Press(KeyCode.LeftShift, 5);
+		Assert.Equal("HOW TO PLAY 6/6", screen._headingText.text);
+		Assert.Equal("First to reach the roof wins the round.", screen._tipArea.text);
+		Assert.Equal("5", screen._screenShotArea.sprite.name);
+		Press(KeyCode.LeftShift);
+		Assert.Equal(1, Level);
+	}
+
+	[Fact]
+	public void J8_SinglePlayer_NewCampaignPicksCharacterAndStartsStage()
+	{
+		Boot();
+		SaveLoad.inst.InitialSave();
+		G.singlePlayerIndex = 0;
+		Open(4);
+		Assert.True(select.gameObject.activeInHierarchy);
+		Assert.False(progress.selectStage.gameObject.activeSelf);
+		Press(KeyCode.LeftShift, KeyCode.D);
+		Assert.Same(Char(1).characterFull, select.characterPanels[0].portrait.sprite);
+		Press(KeyCode.LeftShift);
+		Host.Run(4f);
+		Assert.False(select.gameObject.activeInHierarchy);
+		Assert.Equal("STAGE 1/3", progress.playerProgressText.text);
+		Assert.Equal("Solene", progress.playerNameText.text);
+		Assert.Equal("Liberty Tower - 150m", progress.selectStage._marker._text.text);
+		Assert.Same(Char(2).characterHUDPortrait, Face(0).sprite);
+		Assert.False(Face(1).gameObject.activeInHierarchy);
+		Press(KeyCode.LeftShift);
+		Assert.Equal(1, PlayerPrefs.GetInt("SinglePlayerCharacterIndex"));
+		Assert.Equal(0, PlayerPrefs.GetInt("SinglePlayerProgress"));
+		Assert.Equal(SceneNumbers.inGameStart + (int)Location.USA, G.CurrentLoadLevel);
+		Assert.Same(Char(1), G.players[0].characterRef);
+		Assert.True(G.players[1].IsAI && G.players[1].characterRef == Char(2) && G.players[1].AILevel == AILevel.easy);
+		Assert.Equal(2, G.NumRounds);
+		Assert.Equal(150f, G.NextBuildingHeight);
+		Assert.Equal(13, Level);
+	}
+
+	[Fact]
+	public void CharacterSelect_RandomBoxCyclesThenPicksAnyCharacter()
+	{
+		Boot(false);
+		Open(2);
+		CharacterSelectPanelData panel = select.characterPanels[0];
+		Press(KeyCode.LeftShift, KeyCode.A);
+		Assert.Same(select.charButtons[4], select.selectionCursors[0].transform.parent);
+		Assert.Same(select.RandomNameImage, panel.characterName.sprite);
+		Host.Run(0.5f);
+		Assert.NotSame(Char(0).characterFull, panel.portrait.sprite);
+		Press(KeyCode.LeftShift);
+		int c = System.Array.IndexOf(G.characters, G.players[0].characterRef);
+		Assert.InRange(c, 0, 3);
+		Assert.Same(Char(c).characterAltPortraits[0], panel.portrait.sprite);
+	}
+
+	[Fact]
+	public void CharacterSelect_CancelStepsBackToMenu()
+	{
+		Boot(false);
+		Open(2);
+		Img cursor = select.selectionCursors[0].GetComponent<Img>();
+		Press(KeyCode.LeftShift, KeyCode.LeftShift, KeyCode.Space, KeyCode.LeftControl);
+		Assert.False(select.setupMenu.menuEnabled);
+		Assert.Equal(1f, select.characterSelectWidget.alpha);
+		Press(KeyCode.LeftControl);
+		Assert.False(G.players[0].InGame);
+		Assert.Equal(1f, cursor.color.a);
+		Press(KeyCode.LeftControl);
+		Assert.False(cursor.enabled);
+		Assert.False(select.pressStart.gameObject.activeSelf);
+		Press(KeyCode.LeftControl);
+		Assert.Equal(1, Level);
+	}
+
+	// two humans leave two seats: the CPU count wraps and clamps to them, and the CPUs take the characters left
+	[Fact]
+	public void GameSetup_AICountClampsToFreeSeatsAndAIsTakeUnusedCharacters()
+	{
+		Boot(false);
+		Open(2);
+		Press(KeyCode.LeftShift, KeyCode.RightShift, KeyCode.Return, KeyCode.S);
+		Assert.Equal("0", setup._countMenuOption.selectorArea.text);
+		Press(KeyCode.A);
+		Assert.Equal("2", setup._countMenuOption.selectorArea.text);
+		Press(KeyCode.W, KeyCode.LeftShift);
+		Assert.Equal(4, G.selectedCount);
+		Assert.Equal(4, G.players.Select(p => p.characterRef).Distinct().Count());
+		Assert.True(G.players[2].IsAI && G.players[3].IsAI && !G.players[1].IsAI);
+	}
+
+	[Theory]
+	[InlineData(KeyCode.W, "50")]
+	[InlineData(KeyCode.S, "400")]
+	public void LevelSelect_HeightClamps(KeyCode key, string height)
+	{
+		Boot();
+		Open(11);
+		Press(key, 6);
+		Assert.Equal(height + "<size=48>m</size>", levels.buildingHeight.text);
+	}
+
+	[Fact]
+	public void LevelSelect_WrapsAndRandomBoxLoadsAnyCity()
+	{
+		Boot();
+		Open(11);
+		Press(KeyCode.A);
+		Assert.Equal("Tour Lumiere", levels.buildingData.text);
+		Press(KeyCode.D, KeyCode.LeftShift);
+		Assert.InRange(G.CurrentLoadLevel, SceneNumbers.inGameStart, SceneNumbers.inGameStart + 3);
+		Assert.Equal(250f, G.NextBuildingHeight);
+	}
+
+	[Fact]
+	public void LevelSelect_CancelReturnsToCharacterSelectWithPicks()
+	{
+		Boot();
+		G.players[0].InGame = true;
+		G.players[0].characterRef = Char(2);
+		Open(11);
+		Press(KeyCode.LeftControl);
+		Assert.Equal(2, Level);
+		Assert.Same(select.charButtons[2], select.selectionCursors[0].transform.parent);
+		Assert.Equal(0.5f, select.selectionCursors[0].GetComponent<Img>().color.a);
+		Assert.False(G.AutoAddChars);
+	}
+
+	[Fact]
+	public void HowToPlay_CancelReturnsToMenu()
+	{
+		Boot(false);
+		G.LoadHowToPlay();
+		Host.Run(2 / 60f);
+		Press(KeyCode.LeftControl);
+		Assert.Equal(1, Level);
+	}
+
+	[Fact]
+	public void LoadLevels_LoadsCityAndGameThenDropsLoadingScreen()
+	{
+		Host.RegisterScene(14, () => new GameObject("Game Controller"));
+		Boot(false);
+		GameObject screen = new GameObject("Loading");
+		Make<LoadLevels>("Loader")._loadingScreen = new[] { screen };
+		GameLoader loader = Make<GameLoader>("Game Loader");
+		loader.Load();
+		Assert.False(loader.AsyncLoaded());
+		Host.Run(0.1f);
+		Assert.True(loader.AsyncLoaded());
+		Assert.True(screen == null);
+		Assert.NotNull(Object.FindObjectOfType<BuildingGenerator>());
+		Assert.NotNull(Object.FindObjectOfType<GameProgress>());
+	}
+
+	[Fact]
+	public void SinglePlayer_ContinueShowsNextStageAndCancelQuits()
+	{
+		Boot();
+		SaveLoad.inst.SinglePlayerProgress = 1;
+		G.singlePlayerIndex = 0;
+		Open(4);
+		Assert.False(select.gameObject.activeInHierarchy);
+		Assert.Equal("STAGE 2/3", progress.playerProgressText.text);
+		Host.Run(3f);
+		Assert.Equal("Sakura Heights - 200m", progress.selectStage._marker._text.text);
+		Assert.Same(Char(2).characterHUDPortrait, Face(1).sprite);
+		Press(KeyCode.LeftControl);
+		Assert.Equal(1, Level);
+	}
+
+	[Fact]
+	public void SinglePlayer_CancelOnFirstStageGoesBackToCharacterSelect()
+	{
+		Boot();
+		SaveLoad.inst.InitialSave();
+		G.singlePlayerIndex = 0;
+		Open(4);
+		Press(KeyCode.LeftShift, 2);
+		Host.Run(1f);
+		Press(KeyCode.LeftControl);
+		Assert.True(select.gameObject.activeInHierarchy);
+		Assert.False(progress.selectStage.gameObject.activeSelf);
+		Assert.False(G.players[0].InGame);
+		Press(KeyCode.LeftControl);
+		Assert.Equal(1, Level);
+	}
+}
