@@ -23,7 +23,6 @@ namespace InControl
 		public float Value { get { return Read(false); } }
 		public bool IsPressed { get { return Mathf.Abs(Read(false)) > Threshold; } }
 		public bool WasPressed { get { return IsPressed && Mathf.Abs(Read(true)) <= Threshold; } }
-		public bool WasReleased { get { return !IsPressed && Mathf.Abs(Read(true)) > Threshold; } }
 		public static implicit operator bool(OneAxisInputControl control) { return control != null && control.IsPressed; }
 	}
 

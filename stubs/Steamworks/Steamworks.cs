@@ -15,8 +15,6 @@ namespace Steamworks {
 			return cb;
 		}
 
-		public void Unregister() { live.Remove(this); }
-
 		// Stand-in: deliver a callback to every one created for T (those of destroyed Unity objects are dropped).
 		public static void Raise(T param) {
 			live.RemoveAll(c => c.func.Target is UnityEngine.Object o && o == null);

@@ -6,10 +6,8 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f, depth, fieldOfView = 60f;
-		public bool orthographic = true;
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public int cullingMask = -1;
-		public Color backgroundColor;
 
 		public static Camera main
 		{
@@ -41,10 +39,6 @@ namespace UnityEngine
 		{
 			return transform.position + new Vector3((v.x - 0.5f) * orthographicSize * aspect * 2, (v.y - 0.5f) * orthographicSize * 2, v.z);
 		}
-		public Vector3 ScreenToWorldPoint(Vector3 p)
-		{
-			return ViewportToWorldPoint(new Vector3((p.x / Screen.width - rect.x) / rect.width, (p.y / Screen.height - rect.y) / rect.height, p.z));
-		}
 	}
 
 	public class Texture : Object
@@ -64,7 +58,6 @@ namespace UnityEngine
 		public bool isPlaying { get { return Time.unscaledTime < endTime; } }
 		public void Play() { endTime = Time.unscaledTime + duration; }
 		public void Stop() { endTime = -1f; }
-		public AudioClip audioClip;
 	}
 
 	public class Sprite : Object
@@ -105,10 +98,8 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material material = new Material((Shader)null);
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public int sortingOrder, sortingLayerID;
 		public string sortingLayerName = "Default";
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 
@@ -136,7 +127,6 @@ namespace UnityEngine
 	{
 		internal int hash;
 		public float normalizedTime, length;
-		public bool IsName(string name) { return hash == Animator.StringToHash(name); }
 	}
 
 	public class Animator : Behaviour
@@ -151,11 +141,7 @@ namespace UnityEngine
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { state = stateName; stateStart = Time.time - normalizedTime; }
 		/// A state's normalizedTime advances one per second of game time.
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { hash = StringToHash(state), normalizedTime = (Time.time - stateStart) * speed, length = 1f }; }
-		public void SetTrigger(string name) { parameters[name] = true; }
-		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
 	}
 
 	public class AudioClip : Object
@@ -183,14 +169,14 @@ namespace UnityEngine
 	{
 		public RenderMode renderMode;
 		public Camera worldCamera;
-		public float planeDistance = 100f, scaleFactor = 1f;
+		public float scaleFactor = 1f;
 		public int sortingOrder;
 	}
 
 	public class CanvasGroup : Component
 	{
 		public float alpha = 1f;
-		public bool interactable = true, blocksRaycasts = true;
+		public bool blocksRaycasts = true;
 	}
 
 	public class CanvasRenderer : Component
@@ -200,8 +186,6 @@ namespace UnityEngine
 		/// Keeps the vertices it is given, as the mesh it would draw.
 		public void SetVertices(UIVertex[] vertices, int size) { this.vertices = (UIVertex[])vertices.Clone(); System.Array.Resize(ref this.vertices, size); }
 		public void SetColor(Color c) { color = c; }
-		public void SetAlpha(float a) { color.a = a; }
-		public float GetAlpha() { return color.a; }
 	}
 
 	public struct UIVertex
@@ -225,14 +209,12 @@ namespace UnityEngine
 	public class GUIStyleState
 	{
 		public Texture2D background;
-		public Color textColor;
 	}
 
 	public class GUIStyle
 	{
 		public GUIStyleState normal = new GUIStyleState();
 		public int fontSize;
-		public FontStyle fontStyle;
 		public TextAnchor alignment;
 	}
 
@@ -242,6 +224,5 @@ namespace UnityEngine
 		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
 		public static void Box(Rect position, string text) { }
-		public static void DrawTexture(Rect position, Texture image) { }
 	}
 }

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Runtime.InteropServices;
 
 namespace UnityEngine;
 
@@ -113,19 +112,6 @@ public struct Quaternion
         Vector3 n = axis.normalized;
         return new Quaternion(n.x * s, n.y * s, n.z * s, MathF.Cos(h));
     }
-    public static Quaternion FromToRotation(Vector3 from, Vector3 to)
-    {
-        Vector3 a = from.normalized, b = to.normalized, c = Vector3.Cross(a, b);
-        float d = Vector3.Dot(a, b);
-        if (d < -0.999999f)
-        {
-            Vector3 ax = Vector3.Cross(Vector3.right, a);
-            if (ax.sqrMagnitude < 1e-6f) ax = Vector3.Cross(Vector3.up, a);
-            return AngleAxis(180, ax);
-        }
-        var q = new Quaternion(c.x, c.y, c.z, 1 + d); float m = MathF.Sqrt(Dot(q, q));
-        return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-    }
     public static Quaternion Inverse(Quaternion q) { float n = Dot(q, q); return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n); }
     public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
     public Vector3 eulerAngles
@@ -163,10 +149,6 @@ public struct Quaternion
 public struct Matrix4x4
 {
     public float m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33;
-    public float this[int row, int col] { get => this[row + col * 4]; set => this[row + col * 4] = value; }
-    // Fields in Unity's column-major order, so index = row + col * 4.
-    public float this[int i] { get => MemoryMarshal.CreateSpan(ref m00, 16)[i]; set => MemoryMarshal.CreateSpan(ref m00, 16)[i] = value; }
-    public static Matrix4x4 identity => new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 };
     public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
     {
         Vector3 c0 = q * Vector3.right * s.x, c1 = q * Vector3.up * s.y, c2 = q * Vector3.forward * s.z;
@@ -178,44 +160,6 @@ public struct Matrix4x4
     }
     public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(
         m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
-    public Vector3 MultiplyPoint(Vector3 p)
-    {
-        float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-        return MultiplyPoint3x4(p) / w;
-    }
-    public Vector3 MultiplyVector(Vector3 v) => new Vector3(
-        m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
-    public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-    {
-        var r = new Matrix4x4();
-        for (int i = 0; i < 4; i++)
-            for (int j = 0; j < 4; j++)
-                r[i, j] = a[i, 0] * b[0, j] + a[i, 1] * b[1, j] + a[i, 2] * b[2, j] + a[i, 3] * b[3, j];
-        return r;
-    }
-    public Matrix4x4 inverse
-    {
-        get
-        {
-            // Gauss-Jordan with partial pivoting; a singular matrix gives zero, as Unity does.
-            var a = new float[4, 8];
-            for (int i = 0; i < 4; i++) { for (int j = 0; j < 4; j++) a[i, j] = this[i, j]; a[i, i + 4] = 1; }
-            for (int c = 0; c < 4; c++)
-            {
-                int p = c;
-                for (int r = c + 1; r < 4; r++) if (MathF.Abs(a[r, c]) > MathF.Abs(a[p, c])) p = r;
-                if (MathF.Abs(a[p, c]) < 1e-12f) return new Matrix4x4();
-                for (int j = 0; j < 8; j++) (a[c, j], a[p, j]) = (a[p, j], a[c, j]);
-                float d = a[c, c];
-                for (int j = 0; j < 8; j++) a[c, j] /= d;
-                for (int r = 0; r < 4; r++)
-                    if (r != c) { float f = a[r, c]; for (int j = 0; j < 8; j++) a[r, j] -= f * a[c, j]; }
-            }
-            var m = new Matrix4x4();
-            for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) m[i, j] = a[i, j + 4];
-            return m;
-        }
-    }
 }
 
 public static class Mathf
@@ -236,10 +180,7 @@ public static class Mathf
     public static int Max(int a, int b) => a > b ? a : b;
     public static float Sign(float f) => f >= 0 ? 1 : -1;
     public static float Floor(float f) => MathF.Floor(f);
-    public static float Ceil(float f) => MathF.Ceiling(f);
     public static float Round(float f) => MathF.Round(f);
-    public static int FloorToInt(float f) => (int)MathF.Floor(f);
-    public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
     public static int RoundToInt(float f) => (int)MathF.Round(f);
     public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
     public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
@@ -259,11 +200,9 @@ public struct Color
     public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
     public Color(float r, float g, float b) : this(r, g, b, 1) { }
     public static Color white => new Color(1, 1, 1);
-    public static Color black => new Color(0, 0, 0);
     public static Color red => new Color(1, 0, 0);
     public static Color green => new Color(0, 1, 0);
     public static Color cyan => new Color(0, 1, 1);
-    public static Color clear => new Color(0, 0, 0, 0);
     public static Color Lerp(Color a, Color b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
     public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
     public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
@@ -311,7 +250,6 @@ public struct Bounds
     public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
     public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
     public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
-    public void Encapsulate(Vector3 p) { Vector3 a = min, b = max; SetMinMax(new Vector3(MathF.Min(a.x, p.x), MathF.Min(a.y, p.y), MathF.Min(a.z, p.z)), new Vector3(MathF.Max(b.x, p.x), MathF.Max(b.y, p.y), MathF.Max(b.z, p.z))); }
     public void Expand(float amount) { extents += Vector3.one * (amount * 0.5f); }
     public bool Contains(Vector3 p)
     {

@@ -25,7 +25,6 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Object ob ? this == ob : o == null && IsNull(this); }
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-		public int GetInstanceID() { return GetHashCode(); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t)
@@ -147,7 +146,6 @@ namespace UnityEngine
 			return World.Scene().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
 		}
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return World.Scene().Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -200,7 +198,6 @@ namespace UnityEngine
 				if (this is MonoBehaviour mb && mb.awoken && go.activeInHierarchy && go.InScene) World.Call(mb, value ? "OnEnable" : "OnDisable", null, false);
 			}
 		}
-		public bool isActiveAndEnabled { get { return isEnabled && go.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -235,7 +232,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
 		public bool IsInvoking(string methodName) { return invokes.Any(i => i.method == methodName); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	internal class Invocation { public string method; public float due, rate; }

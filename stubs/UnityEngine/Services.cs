@@ -13,7 +13,6 @@ namespace UnityEngine
 		public static float time, deltaTime, unscaledTime, unscaledDeltaTime, fixedTime;
 		public static float timeScale = 1f, fixedDeltaTime = 0.02f;
 		public static int frameCount;
-		public static float timeSinceLevelLoad { get { return time; } }
 		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = 0; timeScale = 1f; frameCount = 0; }
 	}
 
@@ -48,8 +47,6 @@ namespace UnityEngine
 		public static bool GetButtonDown(string name) { return thisFrame.Contains(name) && !lastFrame.Contains(name); }
 		public static bool GetButtonUp(string name) { return !thisFrame.Contains(name) && lastFrame.Contains(name); }
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
-		public static float GetAxisRaw(string name) { return GetAxis(name); }
-		public static bool anyKeyDown { get { return thisFrame.Any(k => !lastFrame.Contains(k)); } }
 		public static string[] GetJoystickNames() { return new string[0]; }
 		public static void ResetInputAxes() { axes.Clear(); lastFrame = new HashSet<object>(thisFrame); }
 	}
@@ -81,13 +78,10 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { Values[key] = value; }
 		public static void SetFloat(string key, float value) { Values[key] = value; }
-		public static void SetString(string key, string value) { Values[key] = value; }
 		public static int GetInt(string key, int defaultValue = 0) { object v; return Values.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
 		public static float GetFloat(string key, float defaultValue = 0f) { object v; return Values.TryGetValue(key, out v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { object v; return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
@@ -102,7 +96,6 @@ namespace UnityEngine
 		public static string persistentDataPath { get { return dataPath; } set { dataPath = value; PlayerPrefs.Forget(); } }
 		public static int loadedLevel = -1;
 		public static bool isQuitting;
-		public static bool isEditor { get { return false; } }
 		public static void LoadLevel(int index) { World.Load(index, true, null); }
 		public static void LoadLevelAdditive(int index) { World.Load(index, false, null); }
 		public static AsyncOperation LoadLevelAdditiveAsync(int index) { AsyncOperation op = new AsyncOperation(); World.Load(index, false, op); return op; }
@@ -115,7 +108,6 @@ namespace UnityEngine
 		public static bool fullScreen = true, lockCursor;
 		public static Resolution[] resolutions = { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
 	public class TextAsset : Object
@@ -217,7 +209,6 @@ namespace UnityEngine
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
 	}
 
 	public static class Gizmos
@@ -225,6 +216,5 @@ namespace UnityEngine
 		public static Color color;
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
 	}
 }
