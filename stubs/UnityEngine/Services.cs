@@ -10,10 +10,10 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float time, deltaTime, unscaledTime, unscaledDeltaTime, fixedTime;
+		public static float time, deltaTime, unscaledTime, unscaledDeltaTime;
 		public static float timeScale = 1f, fixedDeltaTime = 0.02f;
 		public static int frameCount;
-		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = 0; timeScale = 1f; frameCount = 0; }
+		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; timeScale = 1f; frameCount = 0; }
 	}
 
 	public enum KeyCode
@@ -140,7 +140,6 @@ namespace UnityEngine
 		}
 
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static Object Load(string path, Type type)
 		{
 			string dir = Path.Combine(Root, Path.GetDirectoryName(path));

@@ -11,7 +11,6 @@ namespace UnityEngine.UI
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 		public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>(); } }
 		public Material materialForRendering { get { return material; } }
-		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
 	}
 
 	public class MaskableGraphic : Graphic { }
