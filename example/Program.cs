@@ -1,4 +1,4 @@
-// The start: does the Unity player's part. It registers the scenes, loads the main menu and runs frames;
+// The start: does the Unity player's part. It registers the scenes, loads the boot scene and runs frames;
 // left idle, the menu's attract mode starts an all-AI match, and this prints what a player would see.
 using System;
 using System.Collections.Generic;
@@ -15,8 +15,7 @@ public static class Program
 		Random.InitState(args.Length > 1 ? int.Parse(args[1]) : 7);
 		Scenes.Register();
 		Application.LoadLevel(0);
-		Application.LoadLevel(1);
-		Console.WriteLine("Main menu. Waiting on the menu: attract mode starts an AI match when it is left idle.");
+		Console.WriteLine("The intro movie plays, then the main menu: left idle, its attract mode starts an AI match.");
 
 		bool matchStarted = false;
 		string round = null, fight = null;

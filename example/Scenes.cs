@@ -1,6 +1,8 @@
 // The start's scenes: what the Unity scenes and prefabs would hold, built in code from the project's classes and data.
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -51,16 +53,25 @@ public static class Scenes
 	static int Layer(string name) { return LayerMask.NameToLayer(name); }
 	public static int PlatformLayers { get { return (1 << Layer("Platforms")) | (1 << Layer("StaticPlatform")); } }
 
+	// every scene the game's code loads; each but the boot scene holds a DebugReset (started alone, it goes to the boot scene)
 	public static void Register()
 	{
 		Host.RegisterScene(0, Boot);
-		Host.RegisterScene(1, MainMenu);
-		Host.RegisterScene(5, InGame);
-		for (int i = 0; i < SceneNumbers.inGameLength; i++) Host.RegisterScene(SceneNumbers.inGameStart + i, City);
-		Host.RegisterScene(13, Loading);
+		Scene(1, MainMenu);
+		Scene(2, CharacterSelectScene);
+		Scene(3, Audio);
+		Scene(4, SinglePlayer);
+		Scene(5, InGame);
+		for (int i = 0; i < SceneNumbers.inGameLength; i++) Scene(SceneNumbers.inGameStart + i, City);
+		Scene(11, LevelSelect);
+		Scene(13, Loading);
+		for (int c = 0; c < 4; c++) { int k = c; Scene(SceneNumbers.outroStart + c, () => Outro(k)); }
+		Scene(19, Credits);
 	}
 
-	// ---- scene 0: the objects kept across loads ----
+	static void Scene(int number, Action build) { Host.RegisterScene(number, () => { build(); Make<DebugReset>("Debug Reset"); }); }
+
+	// ---- scene 0: the objects kept across loads, then the intro movie, which goes on to the main menu ----
 	public static void Boot()
 	{
 		GameObject boot = new GameObject("Boot");
@@ -68,8 +79,25 @@ public static class Scenes
 		boot.AddComponent<FrontEndInput>();
 		boot.AddComponent<ControlBinder>();
 		boot.AddComponent<MusicPlayer>();
-		boot.AddComponent<AudioController>();
+		boot.AddComponent<DebugDrawHelper>();
+		boot.AddComponent<PlatformManager>().buttonAssets = new[] { ScriptableObject.CreateInstance<SpriteAsset>(), ScriptableObject.CreateInstance<SpriteAsset>(), ScriptableObject.CreateInstance<SpriteAsset>() };
 		Object.DontDestroyOnLoad(boot);
+		Object.DontDestroyOnLoad(new GameObject("VersionNumber"));
+		Make<LoadAudioController>("Load Audio");
+
+		MoviePlayer movie = Make<MoviePlayer>("Intro Movie");
+		movie.gameObject.AddComponent<NextScreen>().nextScene = 1;
+		movie.PCMovie = new MovieTexture();
+		movie.PCMaterial = new Material((Shader)null);
+		movie.plane = Make<SpriteRenderer>("Plane").gameObject;
+		movie.plane.AddComponent<AudioSource>();
+		movie.plane.SetActive(false);
+	}
+
+	// ---- scene 3: the audio controller, kept across loads ----
+	public static void Audio()
+	{
+		Object.DontDestroyOnLoad(Make<AudioController>("Audio Controller").gameObject);
 	}
 
 	// the game manager, with its players, characters, difficulty data and prefabs
@@ -92,17 +120,46 @@ public static class Scenes
 		}
 		game.difficultyData = Json<DifficultyData>("Data/DifficultyData.json");
 		game.playerPrefab = PlayerPrefab();
-		game.playerHUDPrefab = HudPrefab();
+		game.playerHUDPrefab = Game.camMode == Game.CameraMode.split ? SplitHudPrefab() : HudPrefab();
 		game.playerOSIPrefab = IndicatorPrefab();
+		game.splitCameraPrefab = SplitCameraPrefab();
 		return game;
 	}
 
-	static GameObject HitEffectPrefab()
+	static GameObject SplitCameraPrefab()
+	{
+		SplitScreenCamera camera = Prefab<Camera>("Split Camera").gameObject.AddComponent<SplitScreenCamera>();
+		camera.landscapeFOVSettings = camera.portraitFOVSettings = new fovSettings { defaultFOV = 10f };
+		return camera.gameObject;
+	}
+
+	// the HUD a player's own camera shows in split screen
+	static GameObject SplitHudPrefab()
+	{
+		HUDBehaviour hud = Prefab<HUDBehaviour>("Split HUD");
+		Transform t = hud.transform;
+		Make<Canvas>("Canvas", t);
+		hud.bgRef = Image("Background", t);
+		hud.portraitRef = Image("Portrait", t);
+		hud.comboIndicator = Image("Combo", t);
+		hud.deadCross = Image("Dead Cross", t);
+		hud.bgPanel = Image("Panel", t);
+		hud.textRef = Make<Text>("Name", t);
+		hud.healthBarMask = Make<RectTransform>("Health", t).gameObject.AddComponent<Mask>();
+		hud.comboBarMask = Make<RectTransform>("Combo Bar", t).gameObject.AddComponent<Mask>();
+		hud.healthBarMask.rectTransform.sizeDelta = new Vector2(200f, 20f);
+		hud.winMarkers = new Image[0];
+		return hud.gameObject;
+	}
+
+	// an effect that stays in view at the camera's lower edge, or one that stays where it was made
+	static GameObject HitEffectPrefab(bool cameraEdge = false)
 	{
 		GameObject fx = GameObject.Prefab("Hit Effect");
 		fx.AddComponent<SpriteRenderer>().sprite = Art();
 		fx.AddComponent<Animator>();
-		fx.AddComponent<Effect>();
+		if (cameraEdge) fx.AddComponent<CameraEdgeEffect>();
+		else fx.AddComponent<Effect>();
 		return fx;
 	}
 
@@ -124,6 +181,14 @@ public static class Scenes
 		ai.smallPlatformLayers = 1 << Layer("Platforms");
 		PlayerController player = go.AddComponent<PlayerController>();
 		player.layers = PlatformLayers;
+		go.AddComponent<PlayerDebugGizmos>().drawDebug = false;
+		MotionShadow shadow = go.AddComponent<MotionShadow>();
+		shadow._target = go.GetComponent<SpriteRenderer>();
+		shadow._count = 4;
+		shadow._duration = 0.4f;
+		shadow._startColor = new Color(1f, 1f, 1f, 0.5f);
+		shadow._endColor = new Color(1f, 1f, 1f, 0f);
+		Make<SpriteRenderer>("Shadow", go.transform).gameObject.AddComponent<CharacterShadow>();
 
 		PowerWave wave = Prefab<PowerWave>("PowerWave");
 		wave.speed = 10f;
@@ -185,14 +250,33 @@ public static class Scenes
 		menu._unselectedMaterial = ScriptableObject.CreateInstance<TextMeshProFont>();
 		foreach ((string text, Action activate) in options)
 		{
-			MenuOption option = Text(text, menu.transform, text).gameObject.AddComponent<MenuOption>();
-			option.arrows = new Image[0];
-			option.activateEvent = new ActivateEvent();
-			option.changeEvent = new ChangeEvent();
+			MenuOption option = Option<MenuOption>(menu, text);
 			if (activate != null) option.activateEvent.AddListener(() => activate());
 			if (menu._defaultMenuOption == null) menu._defaultMenuOption = option;
 		}
 		return menu;
+	}
+
+	// an option of the given kind with its text, added to a menu
+	static T Option<T>(ScrollMenu menu, string text) where T : MenuOption
+	{
+		T option = Text(text, menu.transform, text).gameObject.AddComponent<T>();
+		option.arrows = new Image[0];
+		option.activateEvent = new ActivateEvent();
+		option.changeEvent = new ChangeEvent();
+		return option;
+	}
+
+	// an option that picks one of its values (or counts, from min), and what its change does
+	static MenuSelector Selector(ScrollMenu menu, string name, int value, Action<MenuOption> change, params string[] values)
+	{
+		MenuSelector s = Option<MenuSelector>(menu, name);
+		s.selectorArea = Text("Value", s.transform);
+		s.options = values;
+		s.defaultOption = value;
+		s.translations = new TranslatableObjectSet[0];
+		s.changeEvent.AddListener(() => change(s));
+		return s;
 	}
 
 	public static WarningBox Warning(Transform parent)
@@ -213,14 +297,193 @@ public static class Scenes
 		canvas.gameObject.AddComponent<RectTransform>();
 		MainMenuHandler handler = canvas.gameObject.AddComponent<MainMenuHandler>();
 		ScrollMenu menu = Menu("Main Menu", canvas.transform,
-			("CONTINUE", handler.ContinueGame), ("NEW GAME", handler.NewGame), ("MULTIPLAYER", handler.MultiplayerGame),
+			("CONTINUE", handler.ContinueGame), ("NEW GAME", handler.NewGame), ("MULTIPLAYER", handler.MultiplayerGame), ("OPTIONS", null),
 			("HOW TO PLAY", handler.LoadHowToPlay), ("CREDITS", handler.LoadCredits), ("QUIT", handler.Quit));
 		menu.menuType = MenuType.RESUME;
 		menu._defaultMenuOption = menu.GetComponentsInChildren<MenuOption>()[1];
+		menu._subMenu = Options(menu);
 		handler._warningBox = Warning(canvas.transform);
 		PressStart start = Make<PressStart>("Press Start", canvas.transform);
-		Text("Text", start.transform, "PRESS START");
+		TextMeshProUGUI prompt = Text("Text", start.transform, "PRESS START");
+		prompt.gameObject.AddComponent<InlineGraphicManager>();
+		prompt.gameObject.AddComponent<InlineGraphicManagerSwapper>();
 		start._startMenu = menu;
+
+		// the skyscraper behind the menu: sections fill its height under the top section the scene holds
+		StretchyBuilding building = Make<SpriteRenderer>("Menu Building", canvas.transform).gameObject.AddComponent<StretchyBuilding>();
+		building.fillSprite = Art(100, 200);
+		building.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 10f);
+		typeof(StretchyBuilding).GetField("childPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(building, Make<SpriteRenderer>("Top Section", building.transform).gameObject);
+
+		SimpleAudioPlay jingle = Make<SimpleAudioPlay>("Jingle");
+		jingle.audioClipName = "menu_jingle";
+		jingle.musicName = "Menu Music";
+	}
+
+	// the options sub-menu: each option shows the saved setting when it opens and writes its change into the settings; closing saves them
+	static ScrollMenu Options(ScrollMenu main)
+	{
+		ScrollMenu options = Menu("Options", main.transform.parent);
+		options._isClosable = true;
+		MenuSlider music = Slider(options, "MUSIC"), sound = Slider(options, "SOUND");
+		MenuToggle chat = Option<MenuToggle>(options, "CHAT");
+		chat._toggle = new[] { Text("Off", chat.transform, "OFF"), Text("On", chat.transform, "ON") };
+		Option<MenuResolution>(options, "RESOLUTION").selectorArea = Text("Value", options.transform.Find("RESOLUTION"));
+		music.changeEvent.AddListener(() => SaveLoad.inst.settings.musicVolume = music.CurrentValue());
+		sound.changeEvent.AddListener(() => SaveLoad.inst.settings.soundVolume = sound.CurrentValue());
+		chat.changeEvent.AddListener(() => SaveLoad.inst.settings.multiPlayerChat = (int)chat.CurrentValue());
+		options._defaultMenuOption = music;
+		options.gameObject.SetActive(false);
+		main.transform.Find("OPTIONS").GetComponent<MenuOption>().activateEvent.AddListener(() =>
+		{
+			main.ShowSubMenu();
+			SettingsData settings = SaveLoad.inst.settings;
+			music.SetCurrentValue(Mathf.RoundToInt(settings.musicVolume * music._sliderIntervals));
+			sound.SetCurrentValue(Mathf.RoundToInt(settings.soundVolume * sound._sliderIntervals));
+			chat.SetCurrentValue(settings.multiPlayerChat);
+		});
+		return options;
+	}
+
+	static MenuSlider Slider(ScrollMenu menu, string name)
+	{
+		MenuSlider slider = Option<MenuSlider>(menu, name);
+		slider._slider = Image("Bar", slider.transform).rectTransform;
+		slider._changeAudioString = "menu_move";
+		return slider;
+	}
+
+	// ---- scene 2: character select, with its set-up menu (START, then CPU count, CPU level, rounds) ----
+	public static void CharacterSelectScene()
+	{
+		Transform t = Make<Canvas>("Character Select").transform;
+		CharacterSelect select = Select<CharacterSelectPanelData>(t, 4);
+		select.countDown = Text("Count Down", t).gameObject.AddComponent<CountDown>();
+		ScrollMenu menu = Menu("Setup", t, ("START", select.LoadGame));
+		select.setupMenu = menu;
+		GameSetupMenuHandler setup = menu.gameObject.AddComponent<GameSetupMenuHandler>();
+		setup._characterSelect = select;
+		setup._countMenuOption = Selector(menu, "CPUS", 0, setup.ChangeAICount, "0", "1", "2", "3");
+		setup._levelMenuOption = Selector(menu, "LEVEL", 1, setup.ChangeAILevel, "EASY", "MEDIUM", "HARD");
+		setup._roundsCount = Selector(menu, "ROUNDS", 3, setup.ChangeRoundCount, "0", "1", "2", "3", "4", "5");
+		setup._roundsCount._isCounter = true;
+		setup._roundsCount._min = 1;
+	}
+
+	// a row of the four characters and the random box; a portrait panel and a cursor per player
+	static CharacterSelect Select<P>(Transform t, int players) where P : CharacterSelectPanelData
+	{
+		CharacterSelect select = Make<CharacterSelect>("Select", t);
+		select.characterRowLength = 5;
+		select.charButtons = Enumerable.Range(0, 5).Select(i => Make<RectTransform>("Box " + i, t)).ToArray();
+		select.RandomNameImage = Art();
+		select.characterSelectWidget = select.gameObject.AddComponent<CanvasGroup>();
+		select.pressStart = Text("Press Start", t, "PRESS START");
+		select.pressStart.gameObject.AddComponent<FlashText>();
+		select.selectionCursors = new SelectionCursorData[players];
+		select.characterPanels = new CharacterSelectPanelData[players];
+		for (int i = 0; i < players; i++)
+		{
+			SelectionCursorData c = select.selectionCursors[i] = Image("Cursor", t).gameObject.AddComponent<SelectionCursorData>();
+			c.selectionCursorLeft = c.selectionCursorRight = Art();
+			P p = Make<P>("Panel", t);
+			select.characterPanels[i] = p;
+			p._panelIndex = i;
+			p.portrait = Image("Portrait", p.transform);
+			p.portrait.material = new Material((Shader)null);
+			p.characterName = Image("Name", p.transform);
+			p.pressJump = Text("Press Jump", p.transform, "PRESS JUMP").gameObject.AddComponent<FlashText>();
+		}
+		return select;
+	}
+
+	static SinglePlayerMap Map(Transform t)
+	{
+		SinglePlayerMap map = Make<RectTransform>("Map", t).gameObject.AddComponent<SinglePlayerMap>();
+		map._pins = Enumerable.Range(1, 4).Select(i => Make<RectTransform>("Pin", map.transform)).ToArray();
+		for (int i = 0; i < 4; i++) map._pins[i].localPosition = new Vector3(100 * i + 100, 50, 0);
+		map._pinNameObjects = map._pins.Select(p => Text("City", p)).ToArray();
+		return map;
+	}
+
+	// ---- scene 11: level select ----
+	public static void LevelSelect()
+	{
+		Transform t = Make<Canvas>("Level Select").transform;
+		LevelSelectController levels = Make<LevelSelectController>("Controller", t);
+		levels.map = Map(t);
+		levels.bgImage = Image("Background", t);
+		levels.buildingImage = Image("Building", t);
+		levels.buildingData = Text("Building Name", t);
+		levels.buildingHeight = Text("Height", t);
+		levels.selectionZoneAnchor = Make<RectTransform>("Zone", t);
+		levels.selectionZoneCursor = Make<RectTransform>("Cursor", t);
+		levels.cursorIcons = Enumerable.Range(0, 4).Select(i => Image("Icon", t)).ToArray();
+		Image box = Prefab<Image>("Selection Box");
+		box.rectTransform.sizeDelta = new Vector2(200, 100);
+		levels.selectionBox = box.gameObject;
+		levels.locationInfo = Json<LocationData>("Data/Locations.json");
+		JsonUtility.FromJsonOverwrite(Data("Data/LocationRandom.json"), levels.defaultLocationInfo = new LocationData.LocationInfo());
+	}
+
+	// ---- scene 4: the campaign: the map, the character select and the stage screen ----
+	public static void SinglePlayer()
+	{
+		SinglePlayerMap map = Map(Make<Canvas>("Map").transform);
+		CharacterSelect select = Select<CharacterSelectPanelSingle>(Make<Canvas>("Character Select").transform, 1);
+		((CharacterSelectPanelSingle)select.characterPanels[0]).map = map;
+		Transform t = Make<Canvas>("Campaign").transform;
+		SinglePlayerProgress progress = Make<SinglePlayerProgress>("Progress", t);
+		progress.levelDataSets = new[] { "Phileas", "Solene", "Jessica", "Kichirou" }.Select(c => Json<LevelContainer>("Data/Levels/" + c + ".json")).ToArray();
+		progress.characterSelect = select;
+		progress.border = Image("Border", t);
+		progress.portraitBack = Image("Back", t);
+		progress.portrait = Image("Portrait", t);
+		progress.playerIndicatorText = Text("P", t);
+		progress.playerNameText = Text("Name", t);
+		progress.playerProgressText = Text("Stage", t);
+		progress.playerProgressText.gameObject.AddComponent<TranslatableString>()._languageStrings = new[] { "STAGE {0}/{1}" };
+		SinglePlayerStage stage = progress.selectStage = Make<SinglePlayerStage>("Stage", t);
+		stage._map = map;
+		Marker m = stage._marker = Image("Marker", stage.transform).gameObject.AddComponent<Marker>();
+		(m._connector = Make<RectTransform>("Connector", m.transform)).sizeDelta = new Vector2(10, 100);
+		(m._box = Make<RectTransform>("Box", m.transform)).sizeDelta = new Vector2(300, 80);
+		m._flag = Image("Flag", m._box);
+		m._text = Text("Text", m._box);
+		m._flagSprites = new[] { Art(), Art(), Art(), Art() };
+		m._locations = Json<LocationData>("Data/Locations.json");
+		NextBox next = stage._nextBox = Make<RectTransform>("Next", stage.transform).gameObject.AddComponent<NextBox>();
+		next._totalFillWidth = 600;
+		next._maskZones = Enumerable.Range(0, 3).Select(i => Image("Face", Make<RectTransform>("Mask", next.transform)).transform.parent as RectTransform).ToArray();
+	}
+
+	// ---- scenes 15-18: the outro of character c, its slides' texts read from the character's outro file ----
+	public static void Outro(int c)
+	{
+		OutroController o = Make<OutroController>("Outro");
+		o.character = (CompleteState)(1 << c);
+		o._trophyToAward = TrophyManager.Trophy.CompletePhileas + c;
+		o._audioPrefix = "outro_";
+		o._localisedOutroAssets = new[] { new TextAsset(Data("Text/Outro_" + (Character)c + ".txt")) };
+		o._panels = new GameObject[3];
+		for (int i = 0; i < 3; i++) o._panels[i] = Make<TextMeshPro>("Text", new GameObject("Slide " + i).transform).transform.parent.gameObject;
+		Make<ScrollLoop>("Clouds");
+	}
+
+	// ---- scene 19: the credits: a camera over a rising ground, the roll from the credits file, a fire marker it hides ----
+	public static void Credits()
+	{
+		Make<Camera>("Camera").tag = "MainCamera";
+		Ground g = Make<Ground>("Ground");
+		g.moveSpeed = new Vector3(0f, 20f, 0f);
+		g.gameObject.AddComponent<BoxCollider2D>();
+		g.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
+		CreditsController c = Make<CreditsController>("Credits");
+		c._creditObject = GameObject.Prefab("Credit");
+		c._creditObject.AddComponent<TextMeshPro>();
+		c._creditsText = new TextAsset(Data("Text/Credits.txt"));
+		c._logos = new[] { Art(), Art() };
+		new GameObject("Fire").tag = "FireMarker";
 	}
 
 	// ---- scene 13: the loading screen (and how to play) ----
@@ -267,33 +530,47 @@ public static class Scenes
 		building.ledgeSection = Section("Ledge", true, true);
 		building.buildingSection = new[] { Section("Floors A", false, false), Section("Floors B", false, false) };
 
-		GameObject hit = HitEffectPrefab();
 		SmallObject small = Prefab<SmallObject>("Crate");
-		small.HitEffect = hit;
+		small.HitEffect = HitEffectPrefab();
 		DangerousObject danger = Prefab<DangerousObject>("Gas Bottle");
-		danger.HitEffect = hit;
+		danger.HitEffect = HitEffectPrefab(true);
 		danger.dangerMarker = Make<SpriteRenderer>("Danger Marker", danger.transform);
 		danger.dangerMarker.transform.SetParent(danger.transform, false);
-		Transform plank = Prefab<Platform>("Girder").transform;
-		foreach (Transform o in new[] { plank, small.transform, danger.transform })
+		Make<Animator>("Fire", danger.transform).gameObject.AddComponent<FireEffect>();
+		Transform plank = Prefab<Platform>("Girder").transform, alan = Prefab<Alan>("Alan").transform;
+		foreach (Transform o in new[] { plank, small.transform, danger.transform, alan })
 		{
 			o.gameObject.layer = platforms;
 			o.gameObject.AddComponent<SpriteRenderer>().sprite = Art();
 			Rigidbody2D body = o.gameObject.AddComponent<Rigidbody2D>();
 			body.isKinematic = true;
-			body.mass = o == plank ? 1f : 20f;
-			o.gameObject.AddComponent<BoxCollider2D>().size = o == plank ? new Vector2(5f, 0.5f) : new Vector2(1f, 1f);
+			body.mass = o == plank || o == alan ? 1f : 20f;
+			o.gameObject.AddComponent<BoxCollider2D>().size = o == plank || o == alan ? new Vector2(5f, 0.5f) : new Vector2(1f, 1f);
 			o.GetComponent<Platform>().additionalFallSpeed = 0.5f;
 		}
 		danger.tag = "Dangerous";
 		building.buildingDataSets = new[] { new BuildingGenerator.BuildingData
 		{
-			name = "Girders and objects", objects = new[] { plank, small.transform, danger.transform },
-			objectWeightings = new[] { 6f, 2f, 1f }, segmentSize = new Vector2(10f, 6f), objectDensity = 1, maxRotation = 10f
+			name = "Girders and objects", objects = new[] { plank, small.transform, danger.transform, alan },
+			objectWeightings = new[] { 6f, 2f, 1f, 0.5f }, segmentSize = new Vector2(10f, 6f), objectDensity = 1, maxRotation = 10f
 		} };
 
 		LevelStats stats = Make<LevelStats>("Level Stats");
 		stats._startPositions = new[] { new Vector2(-9f, 3f), new Vector2(9f, 3f), new Vector2(-3f, 3f), new Vector2(3f, 3f) };
+		stats.blurSettings = new[] { new CameraSettings(), new CameraSettings { downsample = 2, blurSize = 5f, blurIterations = 3 } };
+
+		// dust rising from the ground, and building dust falling through the view while playing
+		DustFade fade = Make<DustFade>("Dust Fade");
+		Make<SpriteRenderer>("Dust", fade.transform).sprite = Art(4000, 200);
+		BuildingDust dust = Prefab<BuildingDust>("Building Dust");
+		dust.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(10f, 1f);
+		dust.dustSprites = new[] { Art() };
+		dust.minSpeed = -10f;
+		dust.maxSpeed = -5f;
+		Make<SpriteRenderer>("Puff", dust.transform);
+		DustSpawner spawner = Make<DustSpawner>("Dust Spawner");
+		spawner.dustPrefab = dust;
+		spawner.maxDust = 3;
 	}
 
 	// a building section: ledges and the roof can be stood on
@@ -324,6 +601,15 @@ public static class Scenes
 		PlayerCamera follow = cam.gameObject.AddComponent<PlayerCamera>();
 		follow.m_cameraOffset = new Vector3(0f, 2f, -10f);
 		follow.landscapeFOVSettings = follow.portraitFOVSettings = new fovSettings { defaultFOV = 10f, zoomFOV = 6f, min = 8f, max = 14f, osiThreshold = 1f };
+		cam.gameObject.AddComponent<VisibleCamera>();
+		cam.gameObject.AddComponent<OffScreenIndicators>().indicatorPrefab = Prefab<OffScreenSprite>("Arrow").gameObject;
+		cam.gameObject.AddComponent<Blur>();
+		cam.gameObject.AddComponent<CopyBlurSettings>()._camChoice = CopyBlurSettings.CameraChoice.Building;
+		cam.gameObject.AddComponent<ColorCorrectionCurves>().saturation = 1f;
+		cam.gameObject.AddComponent<Desaturate>();
+		GameObject layers = new GameObject("Parallax");
+		layers.tag = "ParallaxLayers";
+		Make<RectTransform>("Skyline", layers.transform).gameObject.AddComponent<ParallaxLayer>().parallaxPercentage = 0.5f;
 
 		Canvas hudCanvas = Make<Canvas>("HUD Canvas");
 		hudCanvas.tag = "HUD Canvas";
@@ -341,8 +627,9 @@ public static class Scenes
 		intro.roundMain.gameObject.AddComponent<TextFlyIn>();
 		intro.fightMain = Text("Fight", t);
 		intro.fightMain.gameObject.AddComponent<CurveUIText>().curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 20f), new Keyframe(1f, 0f));
-		intro.fightFont = ScriptableObject.CreateInstance<TextMeshProFont>();
-		intro.whiteFont = ScriptableObject.CreateInstance<TextMeshProFont>();
+		FightLogo logo = intro.fightMain.gameObject.AddComponent<FightLogo>();
+		logo.normalFont = intro.fightFont = ScriptableObject.CreateInstance<TextMeshProFont>();
+		logo.whiteFont = intro.whiteFont = ScriptableObject.CreateInstance<TextMeshProFont>();
 		intro.outroText = Text("Winner", t);
 		intro.outroPlayerImage = Image("Winner Image", t).rectTransform;
 		Image("Portrait", intro.outroPlayerImage);
@@ -369,11 +656,34 @@ public static class Scenes
 		DemoLogo demo = Make<DemoLogo>("Demo Logo", t);
 		demo.gameObject.AddComponent<RectTransform>();
 		demo.pressStart = Text("Press Start", t, "PRESS START").gameObject;
+		demo.pressStart.AddComponent<FlashText>();
 
 		Text timer = Make<Text>("Timer", t);
 		timer.gameObject.AddComponent<Timer>();
 		timer.gameObject.SetActive(false);
 
+		Text("Metres", t).gameObject.AddComponent<DistanceMeter>();
+		RectTransform axis = Make<RectTransform>("Axis Marker", t);
+		axis.gameObject.AddComponent<AxisTest>().axisMarker = axis;
+		Make<DebugOptions>("Debug Options");
+		Conversations(t);
 		Make<GameStart>("Game Start");
+	}
+
+	// the pre-fight conversations: the campaign's and the multiplayer ones, with each character's moods
+	static void Conversations(Transform parent)
+	{
+		IntroManager m = Make<IntroManager>("Intro Manager", parent);
+		Transform t = m.transform;
+		m.panel = Image("Panel", t);
+		m.leftImage = Image("Left", t);
+		m.rightImage = Image("Right", t);
+		m.leftArrow = Image("Arrow", Image("Left Box", t).transform);
+		m.rightArrow = Image("Arrow", Image("Right Box", t).transform);
+		m.textArea = Text("Text", t);
+		m.singlePlayerText = new[] { new TextAsset(Data("Text/SinglePlayerConversations.xml")) };
+		m.multiplayerText = new[] { new TextAsset(Data("Text/MultiplayerConversations.xml")) };
+		m.moodSprites = new CharacterMoodSprites[4];
+		for (int i = 0; i < 4; i++) m.moodSprites[i] = new CharacterMoodSprites { neutral = Art(), happy = Art(), shocked = Art(), angry = Art() };
 	}
 }

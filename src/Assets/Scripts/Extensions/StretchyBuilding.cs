@@ -78,6 +78,7 @@ public class StretchyBuilding : MonoBehaviour {
 
 		if (rec == null){
 			rec = GetComponent<RectTransform>();
+			sr = GetComponent<SpriteRenderer>();
 		}
 
 		if (rec.rect.height != rectHeight){
