@@ -475,7 +475,7 @@ public static class Scenes
 	{
 		Make<Camera>("Camera").tag = "MainCamera";
 		Ground g = Make<Ground>("Ground");
-		g.moveSpeed = new Vector3(0f, 20f, 0f);
+		g.moveSpeed = new Vector3(0f, 4f, 0f);
 		g.gameObject.AddComponent<BoxCollider2D>();
 		g.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
 		CreditsController c = Make<CreditsController>("Credits");

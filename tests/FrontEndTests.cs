@@ -10,29 +10,12 @@ using Object = UnityEngine.Object;
 
 public class FrontEndTests : GameTest
 {
-	public FrontEndTests() { Scenes2(); }
-
-	// scenes other jobs test
-	static void Scenes2()
-	{
-		foreach (int s in new[] { 2, 4, 19 }) Host.RegisterScene(s, () => { });
-	}
-
 	static ScrollMenu Main { get { return GameObject.Find("Main Menu").GetComponent<ScrollMenu>(); } }
 	static bool Selected(ScrollMenu m, string option) { return GameObject.Find(option).GetComponent<MenuOption>()._activeObj.font == m._selectedMaterial; }
 
 	static void RunUntil(Func<bool> done, float seconds = 20f)
 	{
 		for (float t = 0; t < seconds && !done(); t += 1f / 60f) Host.Frame();
-	}
-
-	static T Opt<T>(ScrollMenu menu, string text) where T : MenuOption
-	{
-		T o = Scenes.Text(text, menu.transform, text).gameObject.AddComponent<T>();
-		o.arrows = new Image[0];
-		o.activateEvent = new ActivateEvent();
-		o.changeEvent = new ChangeEvent();
-		return o;
 	}
 
 	// the boot objects and the main menu, with a campaign at stage 2 saved
@@ -83,7 +66,6 @@ public class FrontEndTests : GameTest
 		string folder = Application.persistentDataPath;
 		Host.Clear();
 		Scenes.Register();
-		Scenes2();
 		AudioController.SetCategoryVolume("Music", 1f);
 		AudioController.SetCategoryVolume("SoundFX", 1f);
 		Application.persistentDataPath = folder;
@@ -140,8 +122,7 @@ public class FrontEndTests : GameTest
 	public void J2_Controls_JoinReadPerPlayerOverlayBlocks()
 	{
 		SteamManager.Initialized = true;
-		Load(0);
-		Scenes.MakeGame();
+		Load(0, 1, 2);
 		Press(KeyCode.RightShift);
 		Press(KeyCode.LeftShift);
 		Press(KeyCode.RightShift);
@@ -158,88 +139,51 @@ public class FrontEndTests : GameTest
 	[Fact]
 	public void J3_Menus_SelectChangeActivateSubMenu()
 	{
-		ScrollMenu opts = null;
-		MenuSelector chat = null;
-		Host.RegisterScene(1, () =>
-		{
-			Scenes.MainMenu();
-			ScrollMenu main = Main;
-			opts = Scenes.Menu("Options", main.transform.parent);
-			opts._isClosable = true;
-			main._subMenu = opts;
-			Opt<MenuOption>(main, "OPTIONS").activateEvent.AddListener(main.ShowSubMenu);
-			MenuSlider music = Opt<MenuSlider>(opts, "MUSIC");
-			music._slider = Scenes.Image("Bar", music.transform).rectTransform;
-			music._changeAudioString = "menu_move";
-			music.changeEvent.AddListener(() => SaveLoad.inst.settings.musicVolume = music.CurrentValue());
-			chat = Opt<MenuSelector>(opts, "CHAT");
-			chat.selectorArea = Scenes.Text("Chat Value", chat.transform);
-			chat.options = new[] { "OFF", "ON" };
-			chat.translations = new[] { new TranslatableObjectSet { options = new[] { "NO", "YES" } } };
-			chat.changeEvent.AddListener(() => SaveLoad.inst.settings.multiPlayerChat = (int)chat.CurrentValue());
-			opts._defaultMenuOption = music;
-			opts.gameObject.SetActive(false);
-		});
 		Load(0, 1);
 		Host.Frame();
 		Press(KeyCode.Return);
 		Assert.True(Main.menuEnabled && !Object.FindObjectOfType<PressStart>());
 		Press(KeyCode.UpArrow); // wraps from the first option to the last
-		Assert.True(Selected(Main, "OPTIONS") && !Selected(Main, "NEW GAME"));
+		Assert.True(Selected(Main, "QUIT") && !Selected(Main, "NEW GAME"));
+		for (int i = 0; i < 3; i++) Press(KeyCode.DownArrow);
 		Press(KeyCode.RightShift);
+		ScrollMenu opts = Main._subMenu;
+		MenuSlider music = opts.transform.Find("MUSIC").GetComponent<MenuSlider>();
 		Assert.True(opts.menuEnabled && !Main.menuEnabled);
+		Assert.Equal(1f, music.CurrentValue()); // the saved setting
 		Host.Run(31f); // no attract mode while in a sub-menu
 		Assert.Equal(1, Application.loadedLevel);
-		Press(KeyCode.RightArrow);
-		Press(KeyCode.RightArrow);
+		Press(KeyCode.LeftArrow);
+		Press(KeyCode.LeftArrow);
+		Press(KeyCode.DownArrow);
 		Press(KeyCode.DownArrow);
 		Press(KeyCode.LeftArrow);
-		Assert.Equal("YES", chat.selectorArea.text);
+		Assert.Same(opts._selectedMaterial, opts.transform.Find("CHAT/On").GetComponent<TextMeshProUGUI>().font);
 		Press(KeyCode.RightControl); // cancel closes and saves the settings
 		Assert.True(Main.menuEnabled && !opts.gameObject.activeSelf && Object.FindObjectOfType<AttractMode>().enabled);
-		Assert.Equal(0.2f, PlayerPrefs.GetFloat("MusicVolume"), 3);
+		Assert.Equal(0.8f, PlayerPrefs.GetFloat("MusicVolume"), 3);
 		Assert.Equal(1, PlayerPrefs.GetInt("PlayerChat"));
 	}
 
+	// the options of the main menu's sub-menu (scene 1) and of character select's set-up menu (scene 2)
 	[Theory]
-	[InlineData("selector", 0, -1, 4f)]
-	[InlineData("selector", 4, 1, 0f)]
-	[InlineData("counter", 3, 1, 3f)]
-	[InlineData("counter", 1, -1, 1f)]
-	[InlineData("slider", 0, -1, 0f)]
-	[InlineData("slider", 10, 1, 1f)]
-	[InlineData("slider", 5, 1, 0.6f)]
-	[InlineData("toggle", 0, -1, 1f)]
-	[InlineData("toggle", 1, 1, 0f)]
-	[InlineData("resolution", 0, -1, 1f)]
-	[InlineData("resolution", 1, 1, 0f)]
-	public void MenuValues_WrapAndClamp(string kind, int start, int step, float expected)
+	[InlineData(2, "CPUS", 0, -1, 3f)]
+	[InlineData(2, "CPUS", 3, 1, 0f)]
+	[InlineData(2, "ROUNDS", 5, 1, 1f)]
+	[InlineData(2, "ROUNDS", 1, -1, 1f)]
+	[InlineData(1, "MUSIC", 0, -1, 0f)]
+	[InlineData(1, "MUSIC", 10, 1, 1f)]
+	[InlineData(1, "MUSIC", 5, 1, 0.6f)]
+	[InlineData(1, "CHAT", 0, -1, 1f)]
+	[InlineData(1, "CHAT", 1, 1, 0f)]
+	[InlineData(1, "RESOLUTION", 0, -1, 1f)]
+	[InlineData(1, "RESOLUTION", 1, 1, 0f)]
+	public void MenuValues_WrapAndClamp(int scene, string option, int start, int step, float expected)
 	{
-		Load(0);
-		GameObject root = new GameObject("Root");
-		root.SetActive(false);
-		ScrollMenu menu = Scenes.Menu("Values", root.transform);
-		TextMeshProUGUI area = Scenes.Text("Area", root.transform);
-		MenuOption o;
-		if (kind == "slider") o = Opt<MenuSlider>(menu, kind);
-		else if (kind == "toggle") o = Opt<MenuToggle>(menu, kind);
-		else if (kind == "resolution") o = Opt<MenuResolution>(menu, kind);
-		else o = Opt<MenuSelector>(menu, kind);
-		if (o is MenuSelector s)
-		{
-			s.selectorArea = area;
-			s.options = new[] { "A", "B", "C", "D", "E" };
-			s.translations = new TranslatableObjectSet[0];
-			s._isCounter = kind == "counter";
-			s._min = 1;
-			s._max = 3;
-		}
-		if (o is MenuSlider sl) { sl._slider = area.rectTransform; sl._changeAudioString = ""; }
-		if (o is MenuToggle t) t._toggle = new[] { area, Scenes.Text("Other", root.transform) };
-		if (o is MenuResolution r) r.selectorArea = area;
-		menu._defaultMenuOption = o;
-		root.SetActive(true);
-		menu.Activate(null);
+		Load(0, scene);
+		ScrollMenu menu = scene == 1 ? Main._subMenu : Object.FindObjectOfType<GameSetupMenuHandler>().GetComponent<ScrollMenu>();
+		if (scene == 1) Main.ShowSubMenu();
+		MenuOption o = menu.transform.Find(option).GetComponent<MenuOption>();
 		o.SetCurrentValue(start);
 		o.Change(step);
 		Assert.Equal(expected, o.CurrentValue(), 3);
@@ -275,7 +219,7 @@ public class FrontEndTests : GameTest
 		for (int i = 0; i < 6 && !Selected(Main, option); i++) Press(KeyCode.DownArrow);
 		Press(KeyCode.RightShift);
 		Assert.Equal(option == "NEW GAME" ? 1 : level, Application.loadedLevel); // new game asks first
-		Press(KeyCode.RightShift); // YES
+		if (option == "NEW GAME") Press(KeyCode.RightShift); // YES
 		Assert.Equal(level, Application.loadedLevel);
 		Assert.Equal(option == "QUIT", Application.isQuitting);
 		Assert.Equal(option == "NEW GAME" ? -1 : 2, SaveLoad.inst.SinglePlayerProgress);

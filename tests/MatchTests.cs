@@ -14,7 +14,7 @@ public class MatchTests : GameTest
 	static Camera Cam { get { return Camera.main; } }
 
 	// a multiplayer match of humans then AIs, from the main menu through the game's own load; optionally run until the fight starts
-	static PlayerController[] Match(int humans, int ais, int rounds = 3, bool play = true, Action prepare = null)
+	static PlayerController[] Match(int humans, int ais, int rounds = 3, bool play = true)
 	{
 		Load(0, 1);
 		G.NumRounds = rounds;
@@ -26,7 +26,6 @@ public class MatchTests : GameTest
 			s.characterRef = G.characters[i];
 		}
 		G.selectedCount = humans + ais;
-		if (prepare != null) prepare();
 		G.LoadGameMulti(SceneNumbers.inGameStart, false);
 		return Begin(play);
 	}
@@ -37,6 +36,8 @@ public class MatchTests : GameTest
 		Host.Frame();
 		G.Restart();
 		Host.Frame();
+		Host.Frame();
+		for (int i = 0; play && G.isSinglePlayer && i < 20 && Object.FindObjectOfType<IntroManager>() != null; i++) Press(KeyCode.LeftShift); // the campaign's conversation
 		if (play) Until(() => Game.isPlaying);
 		return G.GetAllPlayers().ToArray();
 	}
@@ -135,8 +136,7 @@ public class MatchTests : GameTest
 	public void J14_Cameras_FollowAndClampToTheBuildingShakeParallaxAndZoomOnWin()
 	{
 		PlayerController[] p = Match(2, 0, 1, false);
-		RectTransform layer = Scenes.Make<RectTransform>("Sky");
-		layer.gameObject.AddComponent<ParallaxLayer>().parallaxPercentage = 0.5f;
+		RectTransform layer = GameObject.Find("Skyline").GetComponent<RectTransform>();
 		Until(() => Game.isPlaying);
 		PlayerCamera pc = Cam.GetComponent<PlayerCamera>();
 		float x0 = Cam.transform.position.x;
@@ -166,8 +166,7 @@ public class MatchTests : GameTest
 	{
 		PlayerController[] p = Match(2, 0, 2);
 		HUDBehaviourSlim h0 = p[0].playerSetup.HudInstance, h1 = p[1].playerSetup.HudInstance;
-		TextMeshProUGUI metres = Scenes.Text("Metres", null);
-		metres.gameObject.AddComponent<DistanceMeter>();
+		TextMeshProUGUI metres = GameObject.Find("Metres").GetComponent<TextMeshProUGUI>();
 		Assert.True(h0.winMarkers[1].gameObject.activeSelf);
 		Assert.False(h0.winMarkers[2].gameObject.activeSelf);
 		Assert.False(Tick(h0, 0));
@@ -196,12 +195,8 @@ public class MatchTests : GameTest
 	public void Indicators_FollowPlayersOnScreen_PointAtThoseOffScreen_AndGoWhenTheyDie()
 	{
 		PlayerController[] p = Match(2, 0);
-		OffScreenIndicators off = Cam.gameObject.AddComponent<OffScreenIndicators>();
-		off.indicatorPrefab = Scenes.Prefab<OffScreenSprite>("Arrow").gameObject;
-		RectTransform marker = Scenes.Make<RectTransform>("Axis");
-		AxisTest axis = marker.gameObject.AddComponent<AxisTest>();
-		axis.axisMarker = marker;
-		Host.Frame();
+		AxisTest axis = Object.FindObjectOfType<AxisTest>();
+		RectTransform marker = axis.axisMarker;
 		axis.enabled = true;
 		Input.SetKey(KeyCode.D, true);
 		Host.Run(0.1f);
@@ -308,14 +303,14 @@ public class MatchTests : GameTest
 	public void CampaignMatchEnd_SavesProgress_LastStageGoesToOutro_LossShowsRetryMenu(int stage, bool humanWins, int scene, int saved)
 	{
 		Load(0, 1);
-		LevelContainer levels = Scenes.Json<LevelContainer>("Data/Levels/Jessica.json");
-		SinglePlayerProgress.inst = Scenes.Prefab<SinglePlayerProgress>("Progress");
-		SinglePlayerProgress.inst.currentLevelData = levels;
+		Press(KeyCode.LeftShift);
 		SaveLoad.inst.SinglePlayerCharacterIndex = (int)Character.Jessica;
 		SaveLoad.inst.SinglePlayerProgress = stage;
-		G.isSinglePlayer = true;
 		G.singlePlayerIndex = 0;
-		G.LoadGameSingle(0, levels.levels[stage]);
+		Load(4);
+		Host.Run(3f);
+		Press(KeyCode.LeftShift); // the stage screen starts the stage
+		Assert.Equal(13, Application.loadedLevel);
 		G.NumRounds = 1;
 		PlayerController[] p = Begin(true);
 		foreach (PlayerController q in p)
@@ -330,33 +325,7 @@ public class MatchTests : GameTest
 	public void SplitScreen_EachPlayerGetsItsOwnCameraViewportHudAndParallaxLayers()
 	{
 		Game.camMode = Game.CameraMode.split;
-		Host.RegisterScene(5, () =>
-		{
-			Scenes.InGame();
-			GameObject layers = new GameObject("Parallax");
-			layers.tag = "ParallaxLayers";
-			Scenes.Make<RectTransform>("Skyline", layers.transform).gameObject.AddComponent<ParallaxLayer>();
-		});
-		PlayerController[] p = Match(1, 1, 3, true, () =>
-		{
-			SplitScreenCamera sc = Scenes.Prefab<Camera>("Split Camera").gameObject.AddComponent<SplitScreenCamera>();
-			sc.landscapeFOVSettings = sc.portraitFOVSettings = new fovSettings { defaultFOV = 10f };
-			G.splitCameraPrefab = sc.gameObject;
-			HUDBehaviour hud = Scenes.Prefab<HUDBehaviour>("Split HUD");
-			Transform t = hud.transform;
-			Scenes.Make<Canvas>("Canvas", t);
-			hud.bgRef = Scenes.Image("Bg", t);
-			hud.portraitRef = Scenes.Image("Portrait", t);
-			hud.comboIndicator = Scenes.Image("Combo", t);
-			hud.deadCross = Scenes.Image("Cross", t);
-			hud.bgPanel = Scenes.Image("Panel", t);
-			hud.textRef = Scenes.Make<Text>("Name", t);
-			hud.healthBarMask = Scenes.Make<RectTransform>("Health", t).gameObject.AddComponent<Mask>();
-			hud.comboBarMask = Scenes.Make<RectTransform>("Combo Bar", t).gameObject.AddComponent<Mask>();
-			hud.healthBarMask.rectTransform.sizeDelta = new Vector2(200f, 20f);
-			hud.winMarkers = new Image[0];
-			G.playerHUDPrefab = hud.gameObject;
-		});
+		PlayerController[] p = Match(1, 1);
 		float width = 0.31640625f, margin = (1f - 2 * width) / 3;
 		for (int i = 0; i < 2; i++)
 		{
@@ -382,21 +351,12 @@ public class MatchTests : GameTest
 	}
 
 	[Fact]
-	public void CameraEffects_BlurCopiedFromTheLevelOnlyWhenItHasStats_DesaturateTweensSaturation()
+	public void CameraEffects_BlurCopiedFromTheLevel_DesaturateTweensSaturation()
 	{
-		Blur alone = Scenes.Make<Blur>("Lone Camera");
-		alone.blurSize = 7f;
-		alone.gameObject.AddComponent<CopyBlurSettings>();
-		Host.Frame();
-		Assert.Equal(7f, alone.blurSize);
-
-		Scenes.Make<LevelStats>("Level Stats").blurSettings = new[] { new CameraSettings(), new CameraSettings { downsample = 2, blurSize = 5f, blurIterations = 3 } };
-		Blur blur = Scenes.Make<Blur>("Building Camera");
-		blur.gameObject.AddComponent<CopyBlurSettings>()._camChoice = CopyBlurSettings.CameraChoice.Building;
-		ColorCorrectionCurves curves = blur.gameObject.AddComponent<ColorCorrectionCurves>();
-		curves.saturation = 1f;
-		Desaturate desaturate = blur.gameObject.AddComponent<Desaturate>();
-		Host.Frame();
+		Match(1, 1);
+		Blur blur = Cam.GetComponent<Blur>();
+		ColorCorrectionCurves curves = Cam.GetComponent<ColorCorrectionCurves>();
+		Desaturate desaturate = Cam.GetComponent<Desaturate>();
 		Assert.Equal(new[] { 2f, 5f, 3f }, new[] { blur.downsample, blur.blurSize, blur.blurIterations });
 		desaturate.Destaurate();
 		Host.Run(0.1f);

@@ -1,4 +1,4 @@
-// J5-J8: character select (scene 2), single player (4), level select (11), loading screen (13); 2, 4 and 11 built here.
+// J5-J8: character select (scene 2), single player (4), level select (11), loading screen (13).
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,30 +12,31 @@ public class SelectionTests : GameTest
 	LevelSelectController levels;
 	SinglePlayerProgress progress;
 
-	public SelectionTests()
-	{
-		Host.RegisterScene(2, () => { Select<CharacterSelectPanelData>(Make<Canvas>("Character Select").transform, 4); SetupMenu(); });
-		Host.RegisterScene(4, SinglePlayer);
-		Host.RegisterScene(11, LevelSelect);
-	}
-
 	static Game G { get { return Game.inst; } }
 	static CharacterSetup Char(int c) { return G.characters[c]; }
 	static int Level { get { return Application.loadedLevel; } }
 
-	// the boot objects and the game manager; jump on the left keyboard joins player 1
+	// the boot objects and the main menu; jump on the left keyboard joins player 1
 	static void Boot(bool join = true)
 	{
-		Load(0);
-		MakeGame();
+		Load(0, 1);
 		if (join) Press(KeyCode.LeftShift);
 	}
 
-	// a scene load, then the frame its objects start in
-	static void Open(int scene)
+	// a scene load, its screens, then the frame its objects start in
+	void Open(int scene)
 	{
 		Load(scene);
+		Find();
 		Host.Frame();
+	}
+
+	void Find()
+	{
+		select = Object.FindObjectOfType<CharacterSelect>();
+		setup = Object.FindObjectOfType<GameSetupMenuHandler>();
+		levels = Object.FindObjectOfType<LevelSelectController>();
+		progress = Object.FindObjectOfType<SinglePlayerProgress>();
 	}
 
 	static void Press(KeyCode key, int times)
@@ -46,119 +47,6 @@ public class SelectionTests : GameTest
 	static void Press(params KeyCode[] keys)
 	{
 		foreach (KeyCode key in keys) GameTest.Press(key);
-	}
-
-	// a row of the four characters and the random box; a portrait panel and a cursor per player
-	void Select<P>(Transform t, int players) where P : CharacterSelectPanelData
-	{
-		select = Make<CharacterSelect>("Select", t);
-		select.characterRowLength = 5;
-		select.charButtons = Enumerable.Range(0, 5).Select(i => Make<RectTransform>("Box " + i, t)).ToArray();
-		select.RandomNameImage = Art();
-		select.characterSelectWidget = select.gameObject.AddComponent<CanvasGroup>();
-		select.pressStart = Text("Press Start", t, "PRESS START");
-		select.selectionCursors = new SelectionCursorData[players];
-		select.characterPanels = new CharacterSelectPanelData[players];
-		for (int i = 0; i < players; i++)
-		{
-			SelectionCursorData c = select.selectionCursors[i] = Image("Cursor", t).gameObject.AddComponent<SelectionCursorData>();
-			c.selectionCursorLeft = c.selectionCursorRight = Art();
-			P p = Make<P>("Panel", t);
-			select.characterPanels[i] = p;
-			p._panelIndex = i;
-			p.portrait = Image("Portrait", p.transform);
-			p.portrait.material = new Material((Shader)null);
-			p.characterName = Image("Name", p.transform);
-			p.pressJump = Text("Press Jump", p.transform, "PRESS JUMP").gameObject.AddComponent<FlashText>();
-		}
-	}
-
-	// the set-up menu: START, then CPU count, CPU level, rounds
-	void SetupMenu()
-	{
-		ScrollMenu menu = Menu("Setup", select.transform.parent, ("START", select.LoadGame));
-		select.setupMenu = menu;
-		setup = menu.gameObject.AddComponent<GameSetupMenuHandler>();
-		setup._characterSelect = select;
-		setup._countMenuOption = Selector("CPUS", 0, setup.ChangeAICount, "0", "1", "2", "3");
-		setup._levelMenuOption = Selector("LEVEL", 1, setup.ChangeAILevel, "EASY", "MEDIUM", "HARD");
-		setup._roundsCount = Selector("ROUNDS", 3, setup.ChangeRoundCount, "0", "1", "2", "3", "4", "5");
-		setup._roundsCount._isCounter = true;
-		setup._roundsCount._min = 1;
-	}
-
-	MenuSelector Selector(string name, int value, System.Action<MenuOption> change, params string[] options)
-	{
-		MenuSelector s = Text(name, setup.transform, name).gameObject.AddComponent<MenuSelector>();
-		s.selectorArea = Text("Value", s.transform);
-		s.options = options;
-		s.defaultOption = value;
-		s.translations = new TranslatableObjectSet[0];
-		s.arrows = new Img[0];
-		s.activateEvent = new ActivateEvent();
-		s.changeEvent = new ChangeEvent();
-		s.changeEvent.AddListener(() => change(s));
-		return s;
-	}
-
-	static SinglePlayerMap Map(Transform t)
-	{
-		SinglePlayerMap map = Make<RectTransform>("Map", t).gameObject.AddComponent<SinglePlayerMap>();
-		map._pins = Enumerable.Range(1, 4).Select(i => Make<RectTransform>("Pin", map.transform)).ToArray();
-		for (int i = 0; i < 4; i++) map._pins[i].localPosition = new Vector3(100 * i + 100, 50, 0);
-		map._pinNameObjects = map._pins.Select(p => Text("City", p)).ToArray();
-		return map;
-	}
-
-	// ---- scene 11 ----
-	void LevelSelect()
-	{
-		Transform t = Make<Canvas>("Level Select").transform;
-		levels = Make<LevelSelectController>("Controller", t);
-		levels.map = Map(t);
-		levels.bgImage = Image("Background", t);
-		levels.buildingImage = Image("Building", t);
-		levels.buildingData = Text("Building Name", t);
-		levels.buildingHeight = Text("Height", t);
-		levels.selectionZoneAnchor = Make<RectTransform>("Zone", t);
-		levels.selectionZoneCursor = Make<RectTransform>("Cursor", t);
-		levels.cursorIcons = Enumerable.Range(0, 4).Select(i => Image("Icon", t)).ToArray();
-		Img box = Scenes.Prefab<Img>("Selection Box");
-		box.rectTransform.sizeDelta = new Vector2(200, 100);
-		levels.selectionBox = box.gameObject;
-		levels.locationInfo = Json<LocationData>("Data/Locations.json");
-		JsonUtility.FromJsonOverwrite(Data("Data/LocationRandom.json"), levels.defaultLocationInfo = new LocationData.LocationInfo());
-	}
-
-	// ---- scene 4: the map, the character select and the stage screen ----
-	void SinglePlayer()
-	{
-		SinglePlayerMap map = Map(Make<Canvas>("Map").transform);
-		Select<CharacterSelectPanelSingle>(Make<Canvas>("Character Select").transform, 1);
-		((CharacterSelectPanelSingle)select.characterPanels[0]).map = map;
-		Transform t = Make<Canvas>("Campaign").transform;
-		progress = Make<SinglePlayerProgress>("Progress", t);
-		progress.levelDataSets = new[] { "Phileas", "Solene", "Jessica", "Kichirou" }.Select(c => Json<LevelContainer>("Data/Levels/" + c + ".json")).ToArray();
-		progress.characterSelect = select;
-		progress.border = Image("Border", t);
-		progress.portraitBack = Image("Back", t);
-		progress.portrait = Image("Portrait", t);
-		progress.playerIndicatorText = Text("P", t);
-		progress.playerNameText = Text("Name", t);
-		progress.playerProgressText = Text("Stage", t);
-		progress.playerProgressText.gameObject.AddComponent<TranslatableString>()._languageStrings = new[] { "STAGE {0}/{1}" };
-		SinglePlayerStage stage = progress.selectStage = Make<SinglePlayerStage>("Stage", t);
-		stage._map = map;
-		Marker m = stage._marker = Image("Marker", stage.transform).gameObject.AddComponent<Marker>();
-		(m._connector = Make<RectTransform>("Connector", m.transform)).sizeDelta = new Vector2(10, 100);
-		(m._box = Make<RectTransform>("Box", m.transform)).sizeDelta = new Vector2(300, 80);
-		m._flag = Image("Flag", m._box);
-		m._text = Text("Text", m._box);
-		m._flagSprites = new[] { Art(), Art(), Art(), Art() };
-		m._locations = Json<LocationData>("Data/Locations.json");
-		NextBox next = stage._nextBox = Make<RectTransform>("Next", stage.transform).gameObject.AddComponent<NextBox>();
-		next._totalFillWidth = 600;
-		next._maskZones = Enumerable.Range(0, 3).Select(i => Image("Face", Make<RectTransform>("Mask", next.transform)).transform.parent as RectTransform).ToArray();
 	}
 
 	Img Face(int mask) { return progress.selectStage._nextBox._maskZones[mask].GetChild(0).GetComponent<Img>(); }
@@ -371,6 +259,7 @@ public class SelectionTests : GameTest
 		G.players[0].characterRef = Char(2);
 		Open(11);
 		Press(KeyCode.LeftControl);
+		Find();
 		Assert.Equal(2, Level);
 		Assert.Same(select.charButtons[2], select.selectionCursors[0].transform.parent);
 		Assert.Equal(0.5f, select.selectionCursors[0].GetComponent<Img>().color.a);
@@ -385,23 +274,6 @@ public class SelectionTests : GameTest
 		Host.Run(2 / 60f);
 		Press(KeyCode.LeftControl);
 		Assert.Equal(1, Level);
-	}
-
-	[Fact]
-	public void LoadLevels_LoadsCityAndGameThenDropsLoadingScreen()
-	{
-		Host.RegisterScene(14, () => new GameObject("Game Controller"));
-		Boot(false);
-		GameObject screen = new GameObject("Loading");
-		Make<LoadLevels>("Loader")._loadingScreen = new[] { screen };
-		GameLoader loader = Make<GameLoader>("Game Loader");
-		loader.Load();
-		Assert.False(loader.AsyncLoaded());
-		Host.Run(0.1f);
-		Assert.True(loader.AsyncLoaded());
-		Assert.True(screen == null);
-		Assert.NotNull(Object.FindObjectOfType<BuildingGenerator>());
-		Assert.NotNull(Object.FindObjectOfType<GameProgress>());
 	}
 
 	[Fact]

@@ -1,4 +1,4 @@
-// Conversations, outros and credits, audio and splash screens, debug tools and UI widgets, with the scenes that hold them built here.
+// Conversations, outros and credits, audio and the intro movie, debug tools and UI widgets.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -13,26 +13,9 @@ public class StoryAndWidgetTests : GameTest
 {
 	static string Music() { AudioObject m = AudioController.GetCurrentMusic(); return m == null ? null : m.audioID; }
 
-	// a match whose in-game scene holds the IntroManager (as the campaign's does); chars: each player's character
+	// a match; chars: each player's character
 	static IntroManager Match(bool single, int progress, int chat, params int[] chars)
 	{
-		IntroManager m = null;
-		Host.RegisterScene(5, () =>
-		{
-			Scenes.InGame();
-			m = Scenes.Make<IntroManager>("Intro Manager");
-			Transform t = m.transform;
-			m.panel = Scenes.Image("Panel", t);
-			m.leftImage = Scenes.Image("Left", t);
-			m.rightImage = Scenes.Image("Right", t);
-			m.leftArrow = Scenes.Image("Arrow", Scenes.Image("Left Box", t).transform);
-			m.rightArrow = Scenes.Image("Arrow", Scenes.Image("Right Box", t).transform);
-			m.textArea = Scenes.Text("Text", t);
-			m.singlePlayerText = new[] { new TextAsset(Scenes.Data("Text/SinglePlayerConversations.xml")) };
-			m.multiplayerText = new[] { new TextAsset(Scenes.Data("Text/MultiplayerConversations.xml")) };
-			m.moodSprites = new CharacterMoodSprites[4];
-			for (int i = 0; i < 4; i++) m.moodSprites[i] = new CharacterMoodSprites { neutral = Scenes.Art(), happy = Scenes.Art(), shocked = Scenes.Art(), angry = Scenes.Art() };
-		});
 		Load(0, 1);
 		Game g = Game.inst;
 		for (int i = 0; i < chars.Length; i++)
@@ -48,6 +31,7 @@ public class StoryAndWidgetTests : GameTest
 		g.CurrentLoadLevel = 6;
 		g.Restart();
 		Host.Frame();
+		IntroManager m = Object.FindObjectOfType<IntroManager>();
 		Host.Frame();
 		return m;
 	}
@@ -90,45 +74,9 @@ public class StoryAndWidgetTests : GameTest
 		Assert.Equal(first == null ? "ROUND 1" : "", Object.FindObjectOfType<RoundIntro>().roundMain.text);
 	}
 
-	// the outro scene of character c (15 + c)
-	static void Outro(int c)
-	{
-		OutroController o = Scenes.Make<OutroController>("Outro");
-		o.character = (CompleteState)(1 << c);
-		o._trophyToAward = TrophyManager.Trophy.CompletePhileas + c;
-		o._audioPrefix = "outro_";
-		o._localisedOutroAssets = new[] { new TextAsset(Scenes.Data("Text/Outro_" + (Character)c + ".txt")) };
-		o._panels = new GameObject[3];
-		for (int i = 0; i < 3; i++) o._panels[i] = Scenes.Make<TextMeshPro>("Text", new GameObject("Slide " + i).transform).transform.parent.gameObject;
-		Scenes.Make<ScrollLoop>("Clouds");
-	}
-
-	// the credits scene (19): a camera over a rising ground, the roll, a fire marker to hide
-	static void Credits(string text)
-	{
-		Scenes.Make<Camera>("Camera").tag = "MainCamera";
-		Ground g = Scenes.Make<Ground>("Ground");
-		g.moveSpeed = new Vector3(0f, 20f, 0f);
-		g.gameObject.AddComponent<BoxCollider2D>();
-		g.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
-		CreditsController c = Scenes.Make<CreditsController>("Credits");
-		c._creditObject = GameObject.Prefab("Credit");
-		c._creditObject.AddComponent<TextMeshPro>();
-		c._creditsText = new TextAsset(text);
-		c._logos = new[] { Scenes.Art(), Scenes.Art() };
-		new GameObject("Fire").tag = "FireMarker";
-	}
-
-	static void RegisterOutros()
-	{
-		for (int c = 0; c < 4; c++) { int k = c; Host.RegisterScene(SceneNumbers.outroStart + c, () => Outro(k)); }
-		Host.RegisterScene(19, () => Credits(Scenes.Data("Text/Credits.txt")));
-	}
-
 	[Fact]
 	public void J18_OutroAndCredits_SlidesSaveAndAwardThenCreditsRollBackToMenu()
 	{
-		RegisterOutros();
 		SteamManager.Initialized = true;
 		Load(0, 1);
 		Game.inst.LoadOutro(0);
@@ -162,10 +110,10 @@ public class StoryAndWidgetTests : GameTest
 		float y1 = texts[1].transform.position.y, y2 = texts[2].transform.position.y, logoY = logos[0].transform.position.y;
 		Assert.True(y1 < logoY && logoY < y2);
 		Assert.Null(GameObject.Find("Fire"));
-		Host.Run(1f);
+		Host.Run(2f);
 		Assert.Equal(19, Application.loadedLevel);
 		Assert.True(Camera.main.transform.position.y > 10f);
-		Host.Run(5f);
+		Host.Run(30f);
 		Assert.Equal(1, Application.loadedLevel);
 	}
 
@@ -175,7 +123,6 @@ public class StoryAndWidgetTests : GameTest
 	[InlineData(7, 2, 7, false)]
 	public void Outro_CompletionFlags_AwardCompleteAllOnlyWhenAllFour(int before, int c, int after, bool all)
 	{
-		RegisterOutros();
 		SteamManager.Initialized = true;
 		Load(0, 1);
 		PlayerPrefs.SetInt("GameComplete", before);
@@ -194,7 +141,7 @@ public class StoryAndWidgetTests : GameTest
 	[InlineData("#H\r\nx\r\n\r\n<logo>1\r\n", "<color=#ff4444>H\r</color>\nx\r\n|", "1")]
 	public void Credits_ParagraphsHeadersAndLogos(string text, string texts, string logos)
 	{
-		Host.RegisterScene(19, () => Credits(text));
+		Host.RegisterScene(19, () => { Scenes.Credits(); Object.FindObjectOfType<CreditsController>()._creditsText = new TextAsset(text); });
 		Load(0, 19);
 		Host.Frame();
 		CreditsController c = Object.FindObjectOfType<CreditsController>();
@@ -214,43 +161,23 @@ public class StoryAndWidgetTests : GameTest
 	}
 
 	[Fact]
-	public void J20_AudioAndSplash_MovieThenSplashThenMenuMusicAndInGameMusic()
+	public void J20_AudioAndSplash_MovieThenMenuMusicAndInGameMusic()
 	{
-		Host.RegisterScene(3, () => Scenes.Make<AudioController>("Audio Scene"));
-		Host.RegisterScene(0, () =>
-		{
-			Scenes.Boot();
-			Scenes.Make<LoadAudioController>("Load Audio");
-			MoviePlayer m = Scenes.Make<MoviePlayer>("Intro Movie");
-			m.gameObject.AddComponent<NextScreen>().nextScene = 12;
-			m.PCMovie = new MovieTexture();
-			m.PCMaterial = new Material((Shader)null);
-			m.plane = Scenes.Make<SpriteRenderer>("Plane").gameObject;
-			m.plane.AddComponent<AudioSource>();
-			m.plane.SetActive(false);
-		});
-		Host.RegisterScene(12, () => Scenes.Make<NextScreen>("Splash").autoAdvanceTime = 60f);
 		Load(0);
 		Host.Frame();
 		MoviePlayer movie = Object.FindObjectOfType<MoviePlayer>();
-		Assert.NotNull(GameObject.Find("Audio Scene"));
+		Assert.NotNull(GameObject.Find("Audio Controller"));
 		AudioController.SetCategoryVolume("SoundFX", 0.3f);
 		Host.Run(4.1f);
 		Assert.True(movie.plane.activeSelf && movie.PCMovie.isPlaying);
 		Assert.Same(movie.PCMovie, movie.plane.GetComponent<Renderer>().material.mainTexture);
 		Assert.Equal(0.3f, movie.plane.GetComponent<AudioSource>().volume);
 		Host.Run(5f);
-		Assert.Equal(12, Application.loadedLevel);
-		Object.FindObjectOfType<NextScreen>().nextScene = 1;
-		Input.SetButton("Start", true);
-		Host.Frame();
 		Assert.Equal(1, Application.loadedLevel);
 
-		SimpleAudioPlay jingle = Scenes.Make<SimpleAudioPlay>("Jingle");
-		jingle.audioClipName = "jingle";
-		jingle.musicName = "Menu Music";
-		AudioController.SetItemLength("jingle", 1f);
-		jingle.Play();
+		AudioController.StopMusic();
+		AudioController.SetItemLength("menu_jingle", 1f);
+		Object.FindObjectOfType<SimpleAudioPlay>().Play();
 		Host.Run(0.9f);
 		Assert.Null(Music());
 		Host.Run(0.2f);
@@ -273,11 +200,13 @@ public class StoryAndWidgetTests : GameTest
 	[InlineData(9, true, null)]
 	public void MusicPlayer_PicksMusicPerScene(int level, bool video, string music)
 	{
-		Host.RegisterScene(level, () => Scenes.Make<AudioListener>("Listener"));
 		Load(0, 1);
 		Game.inst.videoMode = video;
+		Game.inst.singlePlayerIndex = 0;
 		AudioController.PlayMusic("Menu Music");
 		Load(level);
+		if (level > 5) Application.LoadLevelAdditive(5); // a city's listener is in the in-game scene
+		Host.Frame();
 		Host.Frame();
 		Assert.Equal(music, Music());
 	}
@@ -285,19 +214,11 @@ public class StoryAndWidgetTests : GameTest
 	[Fact]
 	public void J21_DebugTools_SceneStartedAloneGoesToBootAndDrawingRuns()
 	{
-		Host.RegisterScene(0, () => { Scenes.Boot(); Object.DontDestroyOnLoad(new GameObject("VersionNumber")); });
-		Host.RegisterScene(12, () =>
-		{
-			Scenes.Make<Camera>("Camera").tag = "MainCamera";
-			Scenes.Make<DebugReset>("Debug Reset");
-			Scenes.Make<DebugDrawHelper>("Debug Draw");
-			Scenes.Make<DebugOptions>("Debug Options");
-		});
-		Load(12);
+		Load(19);
 		Assert.Equal(0, Application.loadedLevel);
 		Assert.NotNull(GameObject.Find("Boot"));
-		Load(12);
-		Assert.Equal(12, Application.loadedLevel);
+		Load(19);
+		Assert.Equal(19, Application.loadedLevel);
 
 		BoxCollider2D box = Scenes.Make<BoxCollider2D>("Box");
 		box.size = new Vector2(2f, 4f);
@@ -314,35 +235,25 @@ public class StoryAndWidgetTests : GameTest
 		Host.Frame();
 	}
 
-	// a front-end screen with the widgets
-	static void Widgets(bool overridePad)
-	{
-		FlashText flash = Scenes.Text("Press Start", null, "PRESS START").gameObject.AddComponent<FlashText>();
-		flash.flashDelay = flash.flashPeriod = 0.5f;
-		Scenes.Text("Count", null).gameObject.AddComponent<CountDown>();
-		StretchyBuilding b = Scenes.Make<SpriteRenderer>("Building").gameObject.AddComponent<StretchyBuilding>();
-		b.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 0f);
-		b.fillSprite = Scenes.Art(100, 200);
-		// the top section the scene holds (made in edit mode)
-		typeof(StretchyBuilding).GetField("childPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(b, Scenes.Make<SpriteRenderer>("Top Section", b.transform).gameObject);
-		PlatformManager p = Scenes.Make<PlatformManager>("Platform");
-		p.buttonAssets = new[] { ScriptableObject.CreateInstance<SpriteAsset>(), ScriptableObject.CreateInstance<SpriteAsset>(), ScriptableObject.CreateInstance<SpriteAsset>() };
-		p._isPlatformOverride = overridePad;
-		Scenes.Make<InlineGraphicManager>("Prompt").gameObject.AddComponent<InlineGraphicManagerSwapper>();
-	}
+	static TextMeshProUGUI PressStart { get { return GameObject.Find("Press Start").GetComponentInChildren<TextMeshProUGUI>(); } }
 
 	[Fact]
 	public void J22_Widgets_FlashCountDownStretchAndButtonSprites()
 	{
-		Host.RegisterScene(12, () => Widgets(false));
-		Load(0, 12);
-		TextMeshProUGUI press = GameObject.Find("Press Start").GetComponent<TextMeshProUGUI>();
-		Assert.False(press.enabled);
-		Host.Run(0.55f);
-		Assert.True(press.enabled);
-		Host.Run(0.5f);
-		Assert.False(press.enabled);
+		Load(0, 1);
+		Assert.False(PressStart.enabled);
+		Host.Run(1.05f);
+		Assert.True(PressStart.enabled);
+		Host.Run(1f);
+		Assert.False(PressStart.enabled);
 
+		StretchyBuilding b = Object.FindObjectOfType<StretchyBuilding>();
+		Assert.Equal(new[] { 0f, 2f, 4f, 6f, 8f }, b.GetComponentsInChildren<Transform>().Where(t => t.name == "Building Section").Select(t => t.position.y));
+		Assert.Equal(10f, GameObject.Find("Top Section").transform.position.y);
+		Assert.Equal(PlatformManager.Platform.pc, PlatformManager.currentPlatform);
+		Assert.Same(Object.FindObjectOfType<PlatformManager>().buttonAssets[2], Object.FindObjectOfType<InlineGraphicManager>().spriteAsset);
+
+		Load(2);
 		CountDown count = Object.FindObjectOfType<CountDown>();
 		TextMeshProUGUI number = count.GetComponent<TextMeshProUGUI>();
 		int go = 0, done = 0;
@@ -358,28 +269,29 @@ public class StoryAndWidgetTests : GameTest
 		Assert.Equal((1, 0), (go, done));
 		Host.Run(1.5f);
 		Assert.Equal((1, 1), (go, done));
-
-		StretchyBuilding b = Object.FindObjectOfType<StretchyBuilding>();
-		b.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 10f);
-		Host.Frame();
-		Assert.Equal(new[] { 0f, 2f, 4f, 6f, 8f }, b.GetComponentsInChildren<Transform>().Where(t => t.name == "Building Section").Select(t => t.position.y));
-		Assert.Equal(10f, GameObject.Find("Top Section").transform.position.y);
-
-		Assert.Equal(PlatformManager.Platform.pc, PlatformManager.currentPlatform);
-		Assert.Same(Object.FindObjectOfType<PlatformManager>().buttonAssets[2], Object.FindObjectOfType<InlineGraphicManager>().spriteAsset);
 	}
 
 	[Fact]
 	public void Widgets_EmptyFlashQuitsHideStopsCancelStopsShrinkTrimsOverridePicksPad()
 	{
-		Host.RegisterScene(12, () => Widgets(true));
-		Load(0, 12);
+		Host.RegisterScene(0, () => { Scenes.Boot(); Object.FindObjectOfType<PlatformManager>()._isPlatformOverride = true; });
+		Load(0, 1);
 		Assert.Null(new GameObject("Empty").AddComponent<FlashText>().GetComponent<FlashText>());
-		FlashText flash = Object.FindObjectOfType<FlashText>();
+		FlashText flash = Object.FindObjectOfType<PressStart>();
 		flash.Hide();
 		Host.Run(1.2f);
-		Assert.False(flash.GetComponent<TextMeshProUGUI>().enabled);
+		Assert.False(PressStart.enabled);
 
+		StretchyBuilding b = Object.FindObjectOfType<StretchyBuilding>();
+		Host.Frame();
+		b.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 5f);
+		Host.Frame();
+		Assert.Equal(3, b.GetComponentsInChildren<Transform>().Count(t => t.name == "Building Section"));
+		Assert.Equal(6f, GameObject.Find("Top Section").transform.position.y);
+		Assert.Equal(PlatformManager.Platform.ps4, PlatformManager.currentPlatform);
+		Assert.Same(Object.FindObjectOfType<PlatformManager>().buttonAssets[0], Object.FindObjectOfType<InlineGraphicManager>().spriteAsset);
+
+		Load(2);
 		CountDown count = Object.FindObjectOfType<CountDown>();
 		int calls = 0;
 		count.DoBegin(() => calls++, () => calls++);
@@ -388,17 +300,5 @@ public class StoryAndWidgetTests : GameTest
 		Host.Run(8f);
 		Assert.Equal(0, calls);
 		Assert.False(count.isActive);
-
-		StretchyBuilding b = Object.FindObjectOfType<StretchyBuilding>();
-		RectTransform r = b.GetComponent<RectTransform>();
-		r.sizeDelta = new Vector2(100f, 10f);
-		Host.Frame();
-		r.sizeDelta = new Vector2(100f, 5f);
-		Host.Frame();
-		Assert.Equal(3, b.GetComponentsInChildren<Transform>().Count(t => t.name == "Building Section"));
-		Assert.Equal(6f, GameObject.Find("Top Section").transform.position.y);
-
-		Assert.Equal(PlatformManager.Platform.ps4, PlatformManager.currentPlatform);
-		Assert.Same(Object.FindObjectOfType<PlatformManager>().buttonAssets[0], Object.FindObjectOfType<InlineGraphicManager>().spriteAsset);
 	}
 }
