@@ -42,7 +42,6 @@ namespace InControl
 		public static readonly InputDevice Null = new InputDevice(null);
 		public readonly CustomInputDeviceProfile Profile;
 		public string Name { get { return Profile == null ? "None" : Profile.Name; } }
-		public string Meta { get { return Profile == null ? "" : Profile.Meta; } }
 		readonly Dictionary<InputControlType, InputControl> controls = new Dictionary<InputControlType, InputControl>();
 
 		public InputDevice(CustomInputDeviceProfile profile)
@@ -62,7 +61,6 @@ namespace InControl
 			InputControl c;
 			return controls.TryGetValue(type, out c) ? c : InputControl.Null;
 		}
-		public InputControl this[InputControlType type] { get { return GetControl(type); } }
 
 		internal void Reset() { foreach (var c in controls.Values) c.Reset(); }
 

@@ -5,9 +5,9 @@ using UnityEngine;
 
 namespace InControl
 {
-	public enum Key { None, Escape }
+	public enum Key { Escape }
 
-	public enum BindingSourceRejectionType { None, DuplicateBindingOnAction, DuplicateBindingOnActionSet }
+	public enum BindingSourceRejectionType { }
 
 	public abstract class BindingSource
 	{
@@ -94,8 +94,6 @@ namespace InControl
 			X = new PlayerOneAxisAction(left, right);
 			Y = new PlayerOneAxisAction(down, up);
 		}
-		public Vector2 Value { get { return new Vector2(X.Value, Y.Value); } }
-		public bool IsPressed { get { return X.IsPressed || Y.IsPressed; } }
 	}
 
 	public abstract class PlayerActionSet

@@ -147,16 +147,13 @@ namespace TMPro
 	// The world-space text (a renderer-like component): laid out from the transform's origin.
 	public class TextMeshPro : MonoBehaviour
 	{
-		public TextMeshProFont font;
 		public float fontSize = 36;
 		public Color color = Color.white;
 		public TextAlignmentOptions alignment;
-		public TextRenderFlags renderMode;
 		public string text = string.Empty;
 		TMP_TextInfo info;
 
 		public TMP_TextInfo textInfo { get { return info = Layout(false); } }
-		public Bounds bounds { get { return textInfo.bounds; } }
 
 		TMP_TextInfo Layout(bool force)
 		{

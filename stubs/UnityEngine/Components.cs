@@ -1,11 +1,10 @@
 // Stand-in for Unity (UnityEngine): cameras, renderers, sprites, animation, audio sources, canvases and IMGUI; nothing is drawn.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public float orthographicSize = 5f, depth, fieldOfView = 60f;
+		public float orthographicSize = 5f;
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public int cullingMask = -1;
 
@@ -35,10 +34,6 @@ namespace UnityEngine
 			Vector3 v = WorldToViewportPoint(p);
 			return new Vector3((rect.x + v.x * rect.width) * Screen.width, (rect.y + v.y * rect.height) * Screen.height, v.z);
 		}
-		public Vector3 ViewportToWorldPoint(Vector3 v)
-		{
-			return transform.position + new Vector3((v.x - 0.5f) * orthographicSize * aspect * 2, (v.y - 0.5f) * orthographicSize * 2, v.z);
-		}
 	}
 
 	public class Texture : Object
@@ -57,7 +52,6 @@ namespace UnityEngine
 		float endTime = -1f;
 		public bool isPlaying { get { return Time.unscaledTime < endTime; } }
 		public void Play() { endTime = Time.unscaledTime + duration; }
-		public void Stop() { endTime = -1f; }
 	}
 
 	public class Sprite : Object
@@ -76,22 +70,14 @@ namespace UnityEngine
 		}
 	}
 
-	public class Shader : Object
-	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
-	}
+	public class Shader : Object { }
 
 	public class Material : Object
 	{
-		public Color color = Color.white;
 		public Shader shader;
 		public Texture mainTexture;
-		public Material(Material source) { color = source.color; shader = source.shader; name = source.name; }
 		public Material(Shader shader) { this.shader = shader; }
-		Dictionary<string, object> values = new Dictionary<string, object>();
-		public void SetFloat(string property, float value) { values[property] = value; }
-		public float GetFloat(string property) { object v; return values.TryGetValue(property, out v) ? (float)v : 0f; }
-		public void SetColor(string property, Color value) { values[property] = value; }
+		public void SetFloat(string property, float value) { }
 	}
 
 	public class Renderer : Component
@@ -107,7 +93,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 		public override Bounds bounds
 		{
 			get
@@ -135,13 +120,11 @@ namespace UnityEngine
 		public float speed = 1f;
 		[System.NonSerialized] string state = "";
 		[System.NonSerialized] float stateStart = Time.time;
-		Dictionary<string, object> parameters = new Dictionary<string, object>();
 
 		public static int StringToHash(string name) { return name.GetHashCode(); }
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { state = stateName; stateStart = Time.time - normalizedTime; }
 		/// A state's normalizedTime advances one per second of game time.
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { hash = StringToHash(state), normalizedTime = (Time.time - stateStart) * speed, length = 1f }; }
-		public void SetFloat(string name, float value) { parameters[name] = value; }
 	}
 
 	public class AudioClip : Object
@@ -151,60 +134,43 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
-		public float volume = 1f, pitch = 1f;
-		public bool loop, isPlaying;
+		public float volume = 1f;
+		public bool isPlaying;
 		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
 	}
 
-	public class AudioListener : Behaviour
-	{
-		public static float volume = 1f;
-	}
-
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+	public class AudioListener : Behaviour { }
 
 	public class Canvas : Behaviour
 	{
-		public RenderMode renderMode;
 		public Camera worldCamera;
-		public float scaleFactor = 1f;
-		public int sortingOrder;
 	}
 
 	public class CanvasGroup : Component
 	{
 		public float alpha = 1f;
-		public bool blocksRaycasts = true;
 	}
 
 	public class CanvasRenderer : Component
 	{
 		public UIVertex[] vertices = new UIVertex[0];
-		public Color color = Color.white;
 		/// Keeps the vertices it is given, as the mesh it would draw.
 		public void SetVertices(UIVertex[] vertices, int size) { this.vertices = (UIVertex[])vertices.Clone(); System.Array.Resize(ref this.vertices, size); }
-		public void SetColor(Color c) { color = c; }
 	}
 
 	public struct UIVertex
 	{
-		public Vector3 position, normal;
+		public Vector3 position;
 		public Color color;
-		public Vector2 uv0, uv1;
 	}
 
-	public enum EventType { MouseDown, MouseUp, KeyDown, KeyUp, Repaint, Layout }
+	public enum EventType { Repaint }
 
 	public class Event
 	{
 		public EventType type = EventType.Repaint;
 		public static Event current = new Event();
 	}
-
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
 	public class GUIStyleState
 	{
@@ -214,15 +180,10 @@ namespace UnityEngine
 	public class GUIStyle
 	{
 		public GUIStyleState normal = new GUIStyleState();
-		public int fontSize;
-		public TextAnchor alignment;
 	}
 
 	public static class GUI
 	{
-		public static Color color = Color.white;
 		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static void Box(Rect position, string text) { }
 	}
 }

@@ -10,13 +10,9 @@ public struct Vector2
     public float x, y;
     public Vector2(float x, float y) { this.x = x; this.y = y; }
     public float this[int i] { get => i == 0 ? x : i == 1 ? y : throw new IndexOutOfRangeException(); set { if (i == 0) x = value; else if (i == 1) y = value; else throw new IndexOutOfRangeException(); } }
-    public void Set(float x, float y) { this.x = x; this.y = y; }
     public static Vector2 zero => new Vector2(0, 0);
     public static Vector2 one => new Vector2(1, 1);
     public static Vector2 up => new Vector2(0, 1);
-    public static Vector2 down => new Vector2(0, -1);
-    public static Vector2 left => new Vector2(-1, 0);
-    public static Vector2 right => new Vector2(1, 0);
     public float sqrMagnitude => x * x + y * y;
     public float SqrMagnitude() => sqrMagnitude;
     public float magnitude => MathF.Sqrt(x * x + y * y);
@@ -24,26 +20,14 @@ public struct Vector2
     public void Normalize() { this = normalized; }
     public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
     public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-    public static float Angle(Vector2 a, Vector2 b) => Vector3.Angle(a, b);
-    public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => Vector3.Lerp(a, b, t);
-    public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) => Vector3.LerpUnclamped(a, b, t);
-    public static Vector2 MoveTowards(Vector2 c, Vector2 t, float maxDelta) => Vector3.MoveTowards(c, t, maxDelta);
-    public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
-    public static Vector2 ClampMagnitude(Vector2 v, float max) => Vector3.ClampMagnitude(v, max);
     public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
     public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-    public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
     public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
     public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
     public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
     public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-    public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
-    public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
     public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
     public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-    public override bool Equals(object o) => o is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
-    public override int GetHashCode() => HashCode.Combine(x, y);
-    public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
 }
 
 public struct Vector3
@@ -52,30 +36,19 @@ public struct Vector3
     public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
     public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
     public float this[int i] { get => i == 0 ? x : i == 1 ? y : i == 2 ? z : throw new IndexOutOfRangeException(); set { if (i == 0) x = value; else if (i == 1) y = value; else if (i == 2) z = value; else throw new IndexOutOfRangeException(); } }
-    public void Set(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
     public static Vector3 zero => new Vector3(0, 0, 0);
     public static Vector3 one => new Vector3(1, 1, 1);
     public static Vector3 up => new Vector3(0, 1, 0);
-    public static Vector3 down => new Vector3(0, -1, 0);
     public static Vector3 left => new Vector3(-1, 0, 0);
     public static Vector3 right => new Vector3(1, 0, 0);
     public static Vector3 forward => new Vector3(0, 0, 1);
-    public static Vector3 back => new Vector3(0, 0, -1);
     public float sqrMagnitude => x * x + y * y + z * z;
     public float magnitude => MathF.Sqrt(sqrMagnitude);
     public Vector3 normalized => Normalize(this);
-    public void Normalize() { this = Normalize(this); }
     public static Vector3 Normalize(Vector3 v) { float m = v.magnitude; return m > 1e-5f ? v / m : zero; }
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
     public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
     public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-    public static float Angle(Vector3 a, Vector3 b)
-    {
-        float d = MathF.Sqrt(a.sqrMagnitude * b.sqrMagnitude);
-        return d < 1e-15f ? 0 : MathF.Acos(Mathf.Clamp(Dot(a, b) / d, -1, 1)) * Mathf.Rad2Deg;
-    }
-    public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-    public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
     public static Vector3 MoveTowards(Vector3 c, Vector3 t, float maxDelta)
     {
         Vector3 d = t - c; float m = d.magnitude;
@@ -84,15 +57,12 @@ public struct Vector3
     public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(MathF.Min(a.x, b.x), MathF.Min(a.y, b.y), MathF.Min(a.z, b.z));
     public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(MathF.Max(a.x, b.x), MathF.Max(a.y, b.y), MathF.Max(a.z, b.z));
     public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-    public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
     public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
     public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
     public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
     public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-    public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
-    public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
     public override bool Equals(object o) => o is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
     public override int GetHashCode() => HashCode.Combine(x, y, z);
     public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
@@ -139,8 +109,6 @@ public struct Quaternion
         Vector3 t = 2 * Vector3.Cross(u, v);
         return v + q.w * t + Vector3.Cross(u, t);
     }
-    public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-    public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
     public override bool Equals(object o) => o is Quaternion v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z) && w.Equals(v.w);
     public override int GetHashCode() => HashCode.Combine(x, y, z, w);
     public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
@@ -148,7 +116,7 @@ public struct Quaternion
 
 public struct Matrix4x4
 {
-    public float m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33;
+    public float m00, m10, m20, m01, m11, m21, m02, m12, m22, m03, m13, m23, m33;
     public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
     {
         Vector3 c0 = q * Vector3.right * s.x, c1 = q * Vector3.up * s.y, c2 = q * Vector3.forward * s.z;
@@ -165,33 +133,29 @@ public struct Matrix4x4
 public static class Mathf
 {
     public const float PI = MathF.PI, Deg2Rad = PI / 180f, Rad2Deg = 180f / PI;
-    public const float Infinity = float.PositiveInfinity, NegativeInfinity = float.NegativeInfinity;
-    public static readonly float Epsilon = float.Epsilon;
+    public const float Infinity = float.PositiveInfinity;
     public static float Sin(float f) => MathF.Sin(f);
     public static float Cos(float f) => MathF.Cos(f);
     public static float Acos(float f) => MathF.Acos(f);
     public static float Atan2(float y, float x) => MathF.Atan2(y, x);
-    public static float Sqrt(float f) => MathF.Sqrt(f);
     public static float Abs(float f) => MathF.Abs(f);
-    public static int Abs(int i) => Math.Abs(i);
     public static float Min(float a, float b) => a < b ? a : b;
     public static int Min(int a, int b) => a < b ? a : b;
     public static float Max(float a, float b) => a > b ? a : b;
     public static int Max(int a, int b) => a > b ? a : b;
     public static float Sign(float f) => f >= 0 ? 1 : -1;
     public static float Floor(float f) => MathF.Floor(f);
-    public static float Round(float f) => MathF.Round(f);
     public static int RoundToInt(float f) => (int)MathF.Round(f);
     public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
     public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
     public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-    public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
     public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0;
     public static float MoveTowards(float c, float t, float maxDelta) => Abs(t - c) <= maxDelta ? t : c + Sign(t - c) * maxDelta;
     public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0, length);
     public static float PingPong(float t, float length) { t = Repeat(t, length * 2); return length - Abs(t - length); }
-    public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8);
+    // Equal, or within a millionth of the larger of the two.
+    public static bool Approximately(float a, float b) => a == b || Abs(a - b) < 1e-6f * Max(Abs(a), Abs(b));
 }
 
 public struct Color
@@ -203,15 +167,9 @@ public struct Color
     public static Color red => new Color(1, 0, 0);
     public static Color green => new Color(0, 1, 0);
     public static Color cyan => new Color(0, 1, 1);
-    public static Color Lerp(Color a, Color b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
     public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
     public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
-    public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
     public static Color operator *(Color x, float d) => new Color(x.r * d, x.g * d, x.b * d, x.a * d);
-    public static Color operator *(float d, Color x) => x * d;
-    public static Color operator /(Color x, float d) => new Color(x.r / d, x.g / d, x.b / d, x.a / d);
-    public static bool operator ==(Color x, Color y) { Color d = x - y; return d.r * d.r + d.g * d.g + d.b * d.b + d.a * d.a < 9.99999944E-11f; }
-    public static bool operator !=(Color x, Color y) => !(x == y);
     public override bool Equals(object o) => o is Color v && r.Equals(v.r) && g.Equals(v.g) && b.Equals(v.b) && a.Equals(v.a);
     public override int GetHashCode() => HashCode.Combine(r, g, b, a);
     public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
@@ -221,60 +179,34 @@ public struct Rect
 {
     public float x, y, width, height;
     public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-    public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-    public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
-    public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
-    public Vector2 center { get => new Vector2(x + width / 2, y + height / 2); set { x = value.x - width / 2; y = value.y - height / 2; } }
     public float xMin { get => x; set { float m = xMax; x = value; width = m - x; } }
-    public float yMin { get => y; set { float m = yMax; y = value; height = m - y; } }
     public float xMax { get => x + width; set => width = value - x; }
     public float yMax { get => y + height; set => height = value - y; }
-    public Vector2 min { get => new Vector2(xMin, yMin); set { xMin = value.x; yMin = value.y; } }
-    public Vector2 max { get => new Vector2(xMax, yMax); set { xMax = value.x; yMax = value.y; } }
-    public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-    public bool Contains(Vector3 p) => Contains((Vector2)p);
-    public static bool operator ==(Rect a, Rect b) => a.Equals(b);
-    public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
-    public override bool Equals(object o) => o is Rect v && x.Equals(v.x) && y.Equals(v.y) && width.Equals(v.width) && height.Equals(v.height);
-    public override int GetHashCode() => HashCode.Combine(x, y, width, height);
-    public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
 }
 
 public struct Bounds
 {
-    Vector3 m_Center, m_Extents;
-    public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
-    public Vector3 center { get => m_Center; set => m_Center = value; }
-    public Vector3 extents { get => m_Extents; set => m_Extents = value; }
-    public Vector3 size { get => m_Extents * 2; set => m_Extents = value * 0.5f; }
-    public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
-    public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
-    public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
+    public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+    public Vector3 center { get; set; }
+    public Vector3 extents { get; set; }
+    public Vector3 size { get => extents * 2; set => extents = value * 0.5f; }
+    public Vector3 min { get => center - extents; set => SetMinMax(value, max); }
+    public Vector3 max { get => center + extents; set => SetMinMax(min, value); }
+    public void SetMinMax(Vector3 min, Vector3 max) { extents = (max - min) * 0.5f; center = min + extents; }
     public void Expand(float amount) { extents += Vector3.one * (amount * 0.5f); }
-    public bool Contains(Vector3 p)
-    {
-        Vector3 a = min, b = max;
-        return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z;
-    }
     public bool Intersects(Bounds o)
     {
         Vector3 a = min, b = max, c = o.min, d = o.max;
         return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
     }
-    public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
-    public static bool operator !=(Bounds a, Bounds b) => !(a == b);
-    public override bool Equals(object o) => o is Bounds v && m_Center.Equals(v.m_Center) && m_Extents.Equals(v.m_Extents);
-    public override int GetHashCode() => HashCode.Combine(m_Center, m_Extents);
-    public override string ToString() => string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents);
 }
 
 public struct LayerMask
 {
     static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
-    int m_Mask;
-    public int value { get => m_Mask; set => m_Mask = value; }
-    public static implicit operator int(LayerMask m) => m.m_Mask;
-    public static implicit operator LayerMask(int i) => new LayerMask { m_Mask = i };
+    public int value { get; set; }
+    public static implicit operator int(LayerMask m) => m.value;
+    public static implicit operator LayerMask(int i) => new LayerMask { value = i };
     // Built-in names as Unity's; any other name is given the next free user layer (8..31) on first use.
     public static int NameToLayer(string layerName)
     {
@@ -300,7 +232,7 @@ public static class Random
     }
 }
 
-public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+public enum WrapMode { Loop = 2, PingPong = 4, ClampForever = 8, Clamp = 1 }
 
 [Serializable]
 public struct Keyframe
@@ -313,19 +245,17 @@ public struct Keyframe
 [Serializable]
 public class AnimationCurve
 {
-    Keyframe[] m_Keys;
+    Keyframe[] frames;
     public WrapMode preWrapMode = WrapMode.ClampForever, postWrapMode = WrapMode.ClampForever;
-    public AnimationCurve() : this(new Keyframe[0]) { }
     public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-    public Keyframe[] keys { get => (Keyframe[])m_Keys.Clone(); set { m_Keys = (Keyframe[])(value ?? new Keyframe[0]).Clone(); Array.Sort(m_Keys, (p, q) => p.time.CompareTo(q.time)); } }
-    public int length => m_Keys.Length;
+    public Keyframe[] keys { get => (Keyframe[])frames.Clone(); set { frames = (Keyframe[])(value ?? new Keyframe[0]).Clone(); Array.Sort(frames, (p, q) => p.time.CompareTo(q.time)); } }
     // Cubic Hermite between keys using their tangents (Unity's curve); an infinite tangent holds the value (a step).
     public float Evaluate(float t)
     {
-        int n = m_Keys.Length;
+        int n = frames.Length;
         if (n == 0) return 0;
-        if (n == 1) return m_Keys[0].value;
-        float t0 = m_Keys[0].time, t1 = m_Keys[n - 1].time, len = t1 - t0;
+        if (n == 1) return frames[0].value;
+        float t0 = frames[0].time, t1 = frames[n - 1].time, len = t1 - t0;
         if (t < t0 || t > t1)
         {
             WrapMode w = t < t0 ? preWrapMode : postWrapMode;
@@ -334,8 +264,8 @@ public class AnimationCurve
             else t = Mathf.Clamp(t, t0, t1);
         }
         int i = 0;
-        while (i < n - 2 && t > m_Keys[i + 1].time) i++;
-        Keyframe a = m_Keys[i], b = m_Keys[i + 1];
+        while (i < n - 2 && t > frames[i + 1].time) i++;
+        Keyframe a = frames[i], b = frames[i + 1];
         float dt = b.time - a.time;
         if (dt <= 0) return b.value;
         if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return t < b.time ? a.value : b.value;
@@ -347,11 +277,9 @@ public class AnimationCurve
 public struct Resolution
 {
     public int width, height, refreshRate;
-    public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
 }
 
 public struct Vector4
 {
-    public float x, y, z, w;
-    public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+    public float x, z;
 }

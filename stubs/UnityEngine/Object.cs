@@ -8,7 +8,7 @@ using System.Reflection;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum HideFlags { None = 0, HideAndDontSave = 61 }
+	public enum HideFlags { HideAndDontSave = 61 }
 
 	public class Object
 	{
@@ -42,10 +42,7 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return World.Find(typeof(T)).Cast<T>().ToArray(); }
 		public static Object FindObjectOfType(Type type) { return World.Find(type).FirstOrDefault(); }
-		public static Object[] FindObjectsOfType(Type type) { return World.Find(type).ToArray(); }
 
-		public static Object Instantiate(Object original) { return World.Clone(original, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return World.Clone(original, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)World.Clone(original, null, null); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)World.Clone(original, position, rotation); }
 	}
@@ -77,7 +74,6 @@ namespace UnityEngine
 
 		internal void Attach(Component c) { c.go = this; components.Add(c); }
 		public Transform transform { get { return trans; } }
-		public GameObject gameObject { get { return this; } }
 		internal bool InScene { get { return !destroyed && !trans.root.gameObject.isPrefab; } }
 
 		public bool activeSelf { get { return active; } }
@@ -148,9 +144,6 @@ namespace UnityEngine
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return World.Scene().Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = false;
@@ -170,8 +163,6 @@ namespace UnityEngine
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public bool CompareTag(string t) { return go.CompareTag(t); }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
-		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
@@ -219,7 +210,6 @@ namespace UnityEngine
 			invokes.Add(new Invocation { method = methodName, due = Time.time + time, rate = repeatRate });
 			World.invokers.Add(this);
 		}
-		public void CancelInvoke() { invokes.Clear(); }
 		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
 		public bool IsInvoking(string methodName) { return invokes.Any(i => i.method == methodName); }
 

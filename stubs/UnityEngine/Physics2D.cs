@@ -46,7 +46,6 @@ namespace UnityEngine
 		public float angularVelocity, mass = 1f, gravityScale = 1f;
 		public bool isKinematic;
 		public Vector2 position { get { return transform.position; } set { transform.position = value; } }
-		public float rotation { get { return transform.eulerAngles.z; } set { transform.rotation = Quaternion.Euler(0, 0, value); } }
 		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) { velocity += force / mass * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime); }
 		public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force) { angularVelocity += torque / mass * Mathf.Rad2Deg * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime); }
 		public void MovePosition(Vector2 p) { position = p; }
@@ -58,16 +57,13 @@ namespace UnityEngine
 		public Vector2 point, normal;
 		public float distance, fraction;
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
 	public class Collision2D
 	{
 		public Collider2D collider, otherCollider;
-		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
-		public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
 		public Vector2 relativeVelocity;
 	}
 

@@ -18,37 +18,28 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None, Backspace, Tab, Return, Escape, Space,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		Return, Escape, Space,
+		Alpha1, Alpha2, Alpha3, Alpha4,
+		A, D, S, W,
 		UpArrow, DownArrow, RightArrow, LeftArrow,
-		RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-		Keypad0, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9, KeypadEnter,
-		Comma, Period, Slash, Semicolon, Quote, LeftBracket, RightBracket, Minus, Equals, Backslash
+		RightShift, LeftShift, RightControl, LeftControl
 	}
 
 	public static class Input
 	{
 		static HashSet<object> held = new HashSet<object>(), thisFrame = new HashSet<object>(), lastFrame = new HashSet<object>();
-		static Dictionary<string, float> axes = new Dictionary<string, float>();
 
-		/// Host calls: press or release a key or a named button, set a named axis.
+		/// Host calls: press or release a key or a named button.
 		public static void SetKey(KeyCode key, bool down) { if (down) held.Add(key); else held.Remove(key); }
 		public static void SetButton(string name, bool down) { if (down) held.Add(name); else held.Remove(name); }
-		public static void SetAxis(string name, float value) { axes[name] = value; }
 
 		internal static void BeginFrame() { lastFrame = thisFrame; thisFrame = new HashSet<object>(held); }
-		internal static void Clear() { held.Clear(); thisFrame.Clear(); lastFrame.Clear(); axes.Clear(); }
+		internal static void Clear() { held.Clear(); thisFrame.Clear(); lastFrame.Clear(); }
 
 		public static bool GetKey(KeyCode key) { return thisFrame.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return thisFrame.Contains(key) && !lastFrame.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !thisFrame.Contains(key) && lastFrame.Contains(key); }
-		public static bool GetButton(string name) { return thisFrame.Contains(name); }
 		public static bool GetButtonDown(string name) { return thisFrame.Contains(name) && !lastFrame.Contains(name); }
-		public static bool GetButtonUp(string name) { return !thisFrame.Contains(name) && lastFrame.Contains(name); }
-		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
 		public static string[] GetJoystickNames() { return new string[0]; }
-		public static void ResetInputAxes() { axes.Clear(); lastFrame = new HashSet<object>(thisFrame); }
+		public static void ResetInputAxes() { lastFrame = new HashSet<object>(thisFrame); }
 	}
 
 	public static class PlayerPrefs
@@ -80,7 +71,6 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) { Values[key] = value; }
 		public static int GetInt(string key, int defaultValue = 0) { object v; return Values.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
 		public static float GetFloat(string key, float defaultValue = 0f) { object v; return Values.TryGetValue(key, out v) && v is float f ? f : defaultValue; }
-		public static string GetString(string key, string defaultValue = "") { object v; return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void Save()
 		{
@@ -105,7 +95,7 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static int width = 1920, height = 1080;
-		public static bool fullScreen = true, lockCursor;
+		public static bool lockCursor;
 		public static Resolution[] resolutions = { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 	}
@@ -202,11 +192,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void Log(object message, Object context) { Console.WriteLine(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
 	}
 
@@ -214,6 +201,5 @@ namespace UnityEngine
 	{
 		public static Color color;
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawLine(Vector3 from, Vector3 to) { }
 	}
 }

@@ -1,12 +1,9 @@
 // Stand-in for Unity (UnityEngine): Transform and RectTransform.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		[System.NonSerialized] internal Transform parentTransform;
 		[System.NonSerialized] internal List<Transform> children = new List<Transform>();
@@ -55,7 +52,6 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(0, 0, Mathf.Atan2(-value.x, value.y) * Mathf.Rad2Deg); }
 		}
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		internal void GetWorldPose(out Vector3 pos, out Quaternion rot, out Vector3 scale)
 		{
@@ -85,7 +81,6 @@ namespace UnityEngine
 			Transform c = children.Find(t => t.name == parts[0]);
 			return c == null || parts.Length == 1 ? c : c.Find(parts[1]);
 		}
-		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 	}
 
 	public class RectTransform : Transform
@@ -94,7 +89,6 @@ namespace UnityEngine
 		public Vector2 sizeDelta = new Vector2(100, 100);
 		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f);
-		public Vector2 offsetMin, offsetMax;
 
 		public Vector2 anchoredPosition
 		{

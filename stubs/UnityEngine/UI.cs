@@ -17,9 +17,7 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
 		public Sprite sprite;
-		public Type type;
 		/// Sizes the RectTransform to the sprite's pixel size.
 		public void SetNativeSize() { if (sprite != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height); }
 	}
@@ -27,9 +25,6 @@ namespace UnityEngine.UI
 	public class Text : MaskableGraphic
 	{
 		public string text = "";
-		public Font font;
-		public int fontSize = 14;
-		public TextAnchor alignment;
 	}
 
 	public class Mask : MonoBehaviour
@@ -37,15 +32,7 @@ namespace UnityEngine.UI
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 	}
 
-	public class CanvasScaler : MonoBehaviour
-	{
-		public float matchWidthOrHeight, scaleFactor = 1f;
-	}
-}
-
-namespace UnityEngine
-{
-	public class Font : Object { }
+	public class CanvasScaler : MonoBehaviour { }
 }
 
 namespace UnityEngine.Events
@@ -57,7 +44,6 @@ namespace UnityEngine.Events
 	{
 		List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 		public void Invoke() { foreach (UnityAction call in listeners.ToArray()) call(); }
 	}
 }

@@ -10,12 +10,9 @@ namespace UnityEngine
 	public class YieldInstruction { }
 
 	/// The wait protocol: a coroutine that yields one resumes once keepWaiting is false.
-	public abstract class CustomYieldInstruction : YieldInstruction, IEnumerator
+	public abstract class CustomYieldInstruction : YieldInstruction
 	{
 		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
 	}
 
 	public sealed class WaitForSeconds : YieldInstruction
