@@ -42,7 +42,10 @@ namespace UnityEngine
 			if (done || (waiting != null && waiting())) return;
 			waiting = null;
 			if (owner.destroyed || !owner.gameObject.activeInHierarchy) { Stop(); return; }
-			if (!routine.MoveNext()) { Stop(); return; }
+			bool more = false;
+			try { more = routine.MoveNext(); }
+			catch (Exception e) { Debug.LogException(e); }
+			if (!more) { Stop(); return; }
 			object y = routine.Current;
 			if (y is WaitForSeconds w) { float end = Time.time + w.seconds; waiting = () => Time.time < end; }
 			else if (y is Coroutine c) waiting = () => !c.done;
@@ -94,7 +97,7 @@ namespace UnityEngine
 			if (m == null || mb.destroyed || (!evenIfDisabled && !mb.enabled)) return m != null;
 			object result;
 			try { result = m.Invoke(mb, Args(m, value)); }
-			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return true; } // logged, and the frame goes on, as in Unity
 			if (result is IEnumerator routine) mb.StartCoroutine(routine);
 			return true;
 		}
