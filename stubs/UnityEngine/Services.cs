@@ -29,9 +29,8 @@ namespace UnityEngine
 	{
 		static HashSet<object> held = new HashSet<object>(), thisFrame = new HashSet<object>(), lastFrame = new HashSet<object>();
 
-		/// Host calls: press or release a key or a named button.
+		/// Host calls: press or release a key. No named button is set up, so none is ever down.
 		public static void SetKey(KeyCode key, bool down) { if (down) held.Add(key); else held.Remove(key); }
-		public static void SetButton(string name, bool down) { if (down) held.Add(name); else held.Remove(name); }
 
 		internal static void BeginFrame() { lastFrame = thisFrame; thisFrame = new HashSet<object>(held); }
 		internal static void Clear() { held.Clear(); thisFrame.Clear(); lastFrame.Clear(); }
