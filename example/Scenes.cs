@@ -484,6 +484,7 @@ public static class Scenes
 		c._creditsText = new TextAsset(Data("Text/Credits.txt"));
 		c._logos = new[] { Art(), Art() };
 		new GameObject("Fire").tag = "FireMarker";
+		Make<ScrollLoop>("Clouds");
 	}
 
 	// ---- scene 13: the loading screen (and how to play) ----

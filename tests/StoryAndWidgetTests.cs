@@ -152,8 +152,11 @@ public class StoryAndWidgetTests : GameTest
 	[Fact]
 	public void ScrollLoop_WrapsToTheOtherSideAndRewinds()
 	{
-		ScrollLoop s = Scenes.Make<ScrollLoop>("Clouds");
-		s.wrapPos = -1f;
+		Load(0, 1);
+		Game.inst.LoadOutro(1);
+		Host.Frame();
+		ScrollLoop s = Object.FindObjectOfType<ScrollLoop>();
+		s.wrapPos = -1f; // a short loop
 		Host.Run(2.5f);
 		Assert.Equal(0.75f, s.transform.position.x, 1);
 		s.Rewind();
@@ -220,7 +223,7 @@ public class StoryAndWidgetTests : GameTest
 		Load(19);
 		Assert.Equal(19, Application.loadedLevel);
 
-		BoxCollider2D box = Scenes.Make<BoxCollider2D>("Box");
+		BoxCollider2D box = GameObject.Find("Ground").GetComponent<BoxCollider2D>(); // the credits' ground, turned
 		box.size = new Vector2(2f, 4f);
 		box.transform.position = new Vector3(2f, 3f);
 		box.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
