@@ -328,7 +328,8 @@ public static class Scenes
 		MenuSlider music = Slider(options, "MUSIC"), sound = Slider(options, "SOUND");
 		MenuToggle chat = Option<MenuToggle>(options, "CHAT");
 		chat._toggle = new[] { Text("Off", chat.transform, "OFF"), Text("On", chat.transform, "ON") };
-		Option<MenuResolution>(options, "RESOLUTION").selectorArea = Text("Value", options.transform.Find("RESOLUTION"));
+		MenuResolution resolution = Option<MenuResolution>(options, "RESOLUTION");
+		resolution.selectorArea = Text("Value", resolution.transform);
 		music.changeEvent.AddListener(() => SaveLoad.inst.settings.musicVolume = music.CurrentValue());
 		sound.changeEvent.AddListener(() => SaveLoad.inst.settings.soundVolume = sound.CurrentValue());
 		chat.changeEvent.AddListener(() => SaveLoad.inst.settings.multiPlayerChat = (int)chat.CurrentValue());
