@@ -44,7 +44,7 @@ public static class Program
 		Step();
 		Print();
 		string line;
-		while ((line = Console.ReadLine()) != null)
+		while (!Application.isQuitting && (line = Console.ReadLine()) != null)
 		{
 			string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 			float wait;

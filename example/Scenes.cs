@@ -56,6 +56,9 @@ public static class Scenes
 	// every scene the game's code loads; each but the boot scene holds a DebugReset (started alone, it goes to the boot scene)
 	public static void Register()
 	{
+		// the project's input settings: the named buttons on both keyboards' jump and start keys
+		Input.buttons["Jump"] = new[] { KeyCode.RightShift, KeyCode.LeftShift };
+		Input.buttons["Start"] = new[] { KeyCode.Return, KeyCode.Escape, KeyCode.Space };
 		Host.RegisterScene(0, Boot);
 		Scene(1, MainMenu);
 		Scene(2, CharacterSelectScene);
@@ -325,13 +328,14 @@ public static class Scenes
 	{
 		ScrollMenu options = Menu("Options", main.transform.parent);
 		options._isClosable = true;
+		options._disableOnStart = false;
 		MenuSlider music = Slider(options, "MUSIC"), sound = Slider(options, "SOUND");
 		MenuToggle chat = Option<MenuToggle>(options, "CHAT");
 		chat._toggle = new[] { Text("Off", chat.transform, "OFF"), Text("On", chat.transform, "ON") };
 		MenuResolution resolution = Option<MenuResolution>(options, "RESOLUTION");
 		resolution.selectorArea = Text("Value", resolution.transform);
-		music.changeEvent.AddListener(() => SaveLoad.inst.settings.musicVolume = music.CurrentValue());
-		sound.changeEvent.AddListener(() => SaveLoad.inst.settings.soundVolume = sound.CurrentValue());
+		music.changeEvent.AddListener(() => AudioController.SetCategoryVolume("Music", SaveLoad.inst.settings.musicVolume = music.CurrentValue()));
+		sound.changeEvent.AddListener(() => AudioController.SetCategoryVolume("SoundFX", SaveLoad.inst.settings.soundVolume = sound.CurrentValue()));
 		chat.changeEvent.AddListener(() => SaveLoad.inst.settings.multiPlayerChat = (int)chat.CurrentValue());
 		options._defaultMenuOption = music;
 		options.gameObject.SetActive(false);
@@ -652,6 +656,7 @@ public static class Scenes
 		pause.menuPanel = Image("Pause Panel", pause.transform).gameObject;
 		pause._headerPanel = Text("Header", pause.menuPanel.transform);
 		pause.scrollMenu = Menu("Pause Options", pause.menuPanel.transform, ("RESUME", pause.Resume), ("RESTART", pause.Restart), ("QUIT", pause.Quit));
+		pause.scrollMenu._disableOnStart = false;
 		pause._warningBox = Warning(t);
 		pause._pauseHeaderText = new[] { "PLAYER {0} PAUSED" };
 

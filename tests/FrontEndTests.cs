@@ -53,15 +53,15 @@ public class FrontEndTests : GameTest
 	public void J1_SaveData_PersistsAcrossRestart()
 	{
 		Load(0, 1);
+		Host.Frame();
 		SaveLoad save = SaveLoad.inst;
-		save.InitialSave();
-		Assert.True(save.HasGameStarted() && !save.HasSinglePlayerStarted());
 		save.SinglePlayerProgress = 2;
 		save.SinglePlayerCharacterIndex = 3;
-		save.settings = new SettingsData { musicVolume = 0.3f, soundVolume = 0.6f, multiPlayerChat = 1 };
-		save.SaveSettings();
 		foreach (CompleteState c in Enum.GetValues(typeof(CompleteState))) save.GameComplete(c);
 		save.Save();
+		save.settings = new SettingsData { musicVolume = 0.3f, soundVolume = 0.6f, multiPlayerChat = 1 };
+		save.SaveSettings();
+		Application.Quit(); // writes the settings
 
 		string folder = Application.persistentDataPath;
 		Host.Clear();
@@ -72,7 +72,6 @@ public class FrontEndTests : GameTest
 		Load(0, 1);
 		Host.Frame();
 		save = SaveLoad.inst;
-		save.Load();
 		Assert.Equal(new[] { 2f, 3f, 0.3f, 0.6f, 1f }, new[] { save.SinglePlayerProgress, save.SinglePlayerCharacterIndex,
 			AudioController.GetCategoryVolume("Music"), AudioController.GetCategoryVolume("SoundFX"), save.settings.multiPlayerChat });
 		Assert.True(save.HasSinglePlayerStarted() && save.AllCharsComplete());
@@ -80,18 +79,19 @@ public class FrontEndTests : GameTest
 	}
 
 	[Fact]
-	public void SaveData_NothingSavedYet()
+	public void SaveData_FirstStartSavesNoCampaign()
 	{
 		Load(0, 1);
 		Host.Frame();
 		SaveLoad save = SaveLoad.inst;
-		save.Load();
-		Assert.False(save.HasGameStarted() || save.HasSinglePlayerStarted() || save.AllCharsComplete());
-		Assert.Equal(1f, save.settings.musicVolume);
+		Assert.True(save.HasGameStarted() && !save.HasSinglePlayerStarted() && !save.AllCharsComplete());
+		Assert.Equal(1f, PlayerPrefs.GetFloat("MusicVolume"));
 		Assert.Null(GameObject.Find("CONTINUE"));
 		Press(KeyCode.Return);
-		Press(KeyCode.RightShift); // NEW GAME starts without asking
+		Press(KeyCode.RightShift); // NEW GAME starts the campaign's character select without asking
+		Host.Frame();
 		Assert.Equal(4, Application.loadedLevel);
+		Assert.True(Object.FindObjectOfType<CharacterSelect>() && !Object.FindObjectOfType<SinglePlayerStage>());
 	}
 
 	[Theory]
@@ -151,10 +151,12 @@ public class FrontEndTests : GameTest
 		MenuSlider music = opts.transform.Find("MUSIC").GetComponent<MenuSlider>();
 		Assert.True(opts.menuEnabled && !Main.menuEnabled);
 		Assert.Equal(1f, music.CurrentValue()); // the saved setting
+		Assert.True(opts.GetComponentsInChildren<MenuOption>().All(o => o._activeObj.enabled));
 		Host.Run(31f); // no attract mode while in a sub-menu
 		Assert.Equal(1, Application.loadedLevel);
 		Press(KeyCode.LeftArrow);
 		Press(KeyCode.LeftArrow);
+		Assert.Equal(0.8f, AudioController.GetCategoryVolume("Music"), 3); // heard at once
 		Press(KeyCode.DownArrow);
 		Press(KeyCode.DownArrow);
 		Press(KeyCode.LeftArrow);
@@ -249,6 +251,7 @@ public class FrontEndTests : GameTest
 		Press(KeyCode.Space); // player 2 pauses
 		Assert.True(pause.menuPanel.activeSelf && !Game.isPlaying && Time.timeScale == 0f);
 		Assert.Equal("PLAYER 2 PAUSED", pause._headerPanel.text);
+		Assert.True(pause.scrollMenu.GetComponentsInChildren<MenuOption>().All(o => o._activeObj.enabled));
 		Assert.Equal(Game.inst.players[1].selectionColor, pause.menuPanel.GetComponent<Image>().color);
 		Press(KeyCode.Return); // only the owner resumes
 		Assert.True(pause.menuPanel.activeSelf);

@@ -17,6 +17,7 @@ public class StoryAndWidgetTests : GameTest
 	static IntroManager Match(bool single, int progress, int chat, params int[] chars)
 	{
 		Load(0, 1);
+		Host.Frame();
 		Game g = Game.inst;
 		for (int i = 0; i < chars.Length; i++)
 		{
@@ -192,6 +193,16 @@ public class StoryAndWidgetTests : GameTest
 		Host.Frame();
 		Host.Frame();
 		Assert.Equal("Music_1", Music());
+	}
+
+	[Fact]
+	public void IntroMovie_StartSkipsToMenu()
+	{
+		Load(0);
+		Host.Run(2f);
+		Press(KeyCode.Return);
+		Host.Frame();
+		Assert.Equal(1, Application.loadedLevel);
 	}
 
 	// character select screens share a tune, a city has its own, other screens keep what played, video mode is silent

@@ -27,18 +27,21 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static HashSet<object> held = new HashSet<object>(), thisFrame = new HashSet<object>(), lastFrame = new HashSet<object>();
+		static HashSet<KeyCode> held = new HashSet<KeyCode>(), thisFrame = new HashSet<KeyCode>(), lastFrame = new HashSet<KeyCode>();
 
-		/// Host calls: press or release a key. No named button is set up, so none is ever down.
+		/// The input settings: each named button and its keys, set by the host.
+		public static Dictionary<string, KeyCode[]> buttons = new Dictionary<string, KeyCode[]>();
+
+		/// Host calls: press or release a key.
 		public static void SetKey(KeyCode key, bool down) { if (down) held.Add(key); else held.Remove(key); }
 
-		internal static void BeginFrame() { lastFrame = thisFrame; thisFrame = new HashSet<object>(held); }
+		internal static void BeginFrame() { lastFrame = thisFrame; thisFrame = new HashSet<KeyCode>(held); }
 		internal static void Clear() { held.Clear(); thisFrame.Clear(); lastFrame.Clear(); }
 
 		public static bool GetKey(KeyCode key) { return thisFrame.Contains(key); }
-		public static bool GetButtonDown(string name) { return thisFrame.Contains(name) && !lastFrame.Contains(name); }
+		public static bool GetButtonDown(string name) { KeyCode[] keys; return buttons.TryGetValue(name, out keys) && keys.Any(k => thisFrame.Contains(k) && !lastFrame.Contains(k)); }
 		public static string[] GetJoystickNames() { return new string[0]; }
-		public static void ResetInputAxes() { lastFrame = new HashSet<object>(thisFrame); }
+		public static void ResetInputAxes() { lastFrame = new HashSet<KeyCode>(thisFrame); }
 	}
 
 	public static class PlayerPrefs
@@ -88,7 +91,8 @@ namespace UnityEngine
 		public static void LoadLevel(int index) { World.Load(index, true, null); }
 		public static void LoadLevelAdditive(int index) { World.Load(index, false, null); }
 		public static AsyncOperation LoadLevelAdditiveAsync(int index) { AsyncOperation op = new AsyncOperation(); World.Load(index, false, op); return op; }
-		public static void Quit() { isQuitting = true; Debug.Log("Application.Quit"); }
+		/// The player writes PlayerPrefs to disk as it quits.
+		public static void Quit() { isQuitting = true; PlayerPrefs.Save(); Debug.Log("Application.Quit"); }
 	}
 
 	public static class Screen

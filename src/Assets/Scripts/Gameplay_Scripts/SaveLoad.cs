@@ -62,6 +62,11 @@ public class SaveLoad : MonoBehaviour
         if( HasGameStarted() )
         {
             LoadSettings();
+            Load();
+        }
+        else
+        {
+            InitialSave();
         }
     }
 
