@@ -215,7 +215,6 @@ public class FrontEndTests : GameTest
 	[InlineData("QUIT", 1)]
 	public void J4_MainMenu_Actions(string option, int level)
 	{
-		Application.isQuitting = false;
 		Campaign();
 		Press(KeyCode.Return);
 		for (int i = 0; i < 6 && !Selected(Main, option); i++) Press(KeyCode.DownArrow);

@@ -353,6 +353,7 @@ namespace UnityEngine
 			PlayerPrefs.Forget();
 			Physics2D.Clear();
 			Application.loadedLevel = -1;
+			Application.isQuitting = false;
 		}
 	}
 }
