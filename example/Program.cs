@@ -15,7 +15,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		bool play = args.Length > 0 && args[0] == "play";
-		float cap = !play && args.Length > 0 ? float.Parse(args[0]) : 900f;
+		float cap = !play && args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 900f;
 		Random.InitState(args.Length > 1 ? int.Parse(args[1]) : 7);
 		Scenes.Register();
 		Application.LoadLevel(0);

@@ -279,6 +279,7 @@ public class GameplayTests : GameTest
 		p[0].transform.position = p[1].transform.position + Vector3.right * 1.2f;
 		while (!ai.GetButton((int)ControlSetup.ButtonType.attack) && Time.time < start + 2f) Host.Frame();
 		Assert.InRange(Time.time - start, set.reactionTime, set.reactionTime + 0.25f);
+		Assert.False(ai.IsInvoking("Attack")); // one attack was queued, and it is done
 	}
 
 	// a gas bottle that touches a player hurts and breaks; struck into them it hurts more and scores for its striker

@@ -114,6 +114,16 @@ public class MatchTests : GameTest
 		Assert.False(p[1].IsDead());
 		Assert.Equal(-9f, p[1].transform.position.x);
 		Assert.Equal(9f, p[0].transform.position.x);
+
+		// a draw after a won round: jump waits for its outro
+		Until(() => Game.isPlaying);
+		Kill(p[0]);
+		Kill(p[1]);
+		Host.Frame();
+		Press(KeyCode.LeftShift);
+		Assert.Equal("ROUND 2", intro.roundMain.text);
+		Next();
+		Assert.Equal("ROUND 3", intro.roundMain.text);
 		Until(() => Game.isPlaying);
 		Kill(p[0]);
 		Next();
@@ -189,6 +199,14 @@ public class MatchTests : GameTest
 		Assert.False(h0.deadCross.enabled);
 		Assert.True(Tick(h0, 0));
 		Assert.False(Tick(h1, 0));
+
+		// the super is spent: the marker goes and stops pulsing
+		p[0].trickMan.comboScore = 0;
+		Host.Frame();
+		Vector3 scale = h0.maxMarker.rectTransform.localScale;
+		Host.Run(0.3f);
+		Assert.False(h0.maxMarker.enabled);
+		Assert.Equal(scale, h0.maxMarker.rectTransform.localScale);
 	}
 
 	[Fact]

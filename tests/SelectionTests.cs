@@ -152,6 +152,7 @@ public class SelectionTests : GameTest
 		Boot();
 		SaveLoad.inst.InitialSave();
 		G.singlePlayerIndex = 0;
+		G.players[2].InGame = G.players[3].InGame = true; // left from a four-player match
 		Open(4);
 		Assert.True(select.gameObject.activeInHierarchy);
 		Assert.False(progress.selectStage.gameObject.activeSelf);
@@ -171,6 +172,7 @@ public class SelectionTests : GameTest
 		Assert.Equal(SceneNumbers.inGameStart + (int)Location.USA, G.CurrentLoadLevel);
 		Assert.Same(Char(1), G.players[0].characterRef);
 		Assert.True(G.players[1].IsAI && G.players[1].characterRef == Char(2) && G.players[1].AILevel == AILevel.easy);
+		Assert.Equal(2, G.players.Count(s => s.InGame));
 		Assert.Equal(2, G.NumRounds);
 		Assert.Equal(150f, G.NextBuildingHeight);
 		Assert.Equal(13, Level);

@@ -264,6 +264,13 @@ public class StoryAndWidgetTests : GameTest
 		StretchyBuilding b = Object.FindObjectOfType<StretchyBuilding>();
 		Assert.Equal(new[] { 0f, 2f, 4f, 6f, 8f }, b.GetComponentsInChildren<Transform>().Where(t => t.name == "Building Section").Select(t => t.position.y));
 		Assert.Equal(10f, GameObject.Find("Top Section").transform.position.y);
+
+		// one added bare, reset as the editor does on adding it and again after it made its own top section
+		StretchyBuilding bare = new GameObject("Bare").AddComponent<StretchyBuilding>();
+		bare.Reset();
+		Host.Frame();
+		bare.Reset();
+		Assert.NotNull(bare.transform.Find("Top Section"));
 		Assert.Equal(PlatformManager.Platform.pc, PlatformManager.currentPlatform);
 		Assert.Same(Object.FindObjectOfType<PlatformManager>().buttonAssets[2], Object.FindObjectOfType<InlineGraphicManager>().spriteAsset);
 

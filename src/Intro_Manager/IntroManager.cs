@@ -212,6 +212,7 @@ public class IntroManager : MonoBehaviour
             enableArrow(leftArrow, false);
             rightSpeaker = currentConversation.lines[currentLine].speaker;
             textArea.text = currentConversation.lines[currentLine].dialogue;
+            textArea.ForceMeshUpdate();
 
             // Temporary text alignment fix while image dynamic T_T
             if(textArea.textInfo.lineCount > 1)

@@ -135,7 +135,7 @@ public class HUDBehaviourSlim : MonoBehaviour
         if (!player.trickMan.IsSuperAvailable && maxMarker.enabled)
         {
             maxMarker.enabled = false;
-            maxMarker.DOKill();
+            maxMarker.rectTransform.DOKill();
         }
 
         DOTween.To(() => tweenHealthSize, x => tweenHealthSize = x, healthSize, barMovementSpeed).SetSpeedBased();

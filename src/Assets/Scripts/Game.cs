@@ -417,6 +417,8 @@ public class Game : MonoBehaviour
                 ++enemyDataCounter;
                 ++aliveCount;
 			}
+			else
+				players[x].InGame = false;
 		}
 
         NextBuildingHeight = currentLevel.buildingHeight;

@@ -239,6 +239,7 @@ public class GameProgress : MonoBehaviour
             p.PlayRoundOutro();
         }
 
+        outroComplete = false;
         roundComplete = true;
 
 

@@ -645,7 +645,7 @@ public class AI : MonoBehaviour {
 						else
 							attackChance = difficultyInfo.playerAttackChance;
 					
-						if (Random.value < attackChance) {
+						if (!IsInvoking("Attack") && Random.value < attackChance) {
 							if (FaceTarget(playerTarget.transform.position)) {
 								Invoke("Attack", difficultyInfo.reactionTime + 0.1f);
 							} else {
@@ -654,7 +654,7 @@ public class AI : MonoBehaviour {
 						}
 					} else {
 					
-						if (GetSmallObjectTarget()) {
+						if (!IsInvoking("Attack") && GetSmallObjectTarget()) {
 					// Attack small items to see what they do, but sooner than a player target
 							Invoke("Attack", difficultyInfo.reactionTime * 0.5f);
 						} 

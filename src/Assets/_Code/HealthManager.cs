@@ -42,6 +42,7 @@ public class HealthManager : MonoBehaviour
 	public void Reset() {
 		flashing = false;
 		owner.Sprite.DOKill();
+		owner.Sprite.color = Color.white;
 		currentHealth = startingHealth;
 	}
 	

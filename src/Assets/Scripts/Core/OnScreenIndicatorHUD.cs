@@ -62,8 +62,8 @@ public class OnScreenIndicatorHUD : MonoBehaviour {
 		if(!camBounds.Intersects(playerCol.bounds))
 		{
 			camBounds.size *= 0.8f;
-			float clampedX = Mathf.Clamp(transform.position.x, camBounds.min.x, camBounds.max.x); 
-			float clampedY = Mathf.Clamp(transform.position.y, camBounds.min.y, camBounds.max.y); 			
+			float clampedX = Mathf.Clamp(playerCol.transform.position.x, camBounds.min.x, camBounds.max.x); 
+			float clampedY = Mathf.Clamp(playerCol.transform.position.y, camBounds.min.y, camBounds.max.y); 			
 			transform.position = new Vector3(clampedX, clampedY, 0);
 			transform.up = Vector3.up;
 			return;

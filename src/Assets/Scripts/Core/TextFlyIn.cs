@@ -79,6 +79,7 @@ public class TextFlyIn : MonoBehaviour {
 		}
 
 		uiRenderer.SetVertices(uiVertices, uiVertices.Length);
+		Destroy(go);
 	}
 
 	void FlyInComplete()

@@ -263,7 +263,7 @@ public class CharacterSelect : MonoBehaviour {
 	void SetMaxAi(){
 		if (Game.inst.isSinglePlayer)return;
 		int max = Game.inst.players.Length - ingameCount;
-		if (ingameCount + aiCount > max){
+		if (aiCount > max){
 			aiCount = max;
 		}
 		if (cpuCountText != null){

@@ -88,7 +88,7 @@ public partial class CharacterSelectPanelData : MonoBehaviour {
 	}
 
 	void Update () {
-		if (flashAmount > 0){
+		if (flashAmount >= 0){
 			portrait.materialForRendering.SetFloat("_FlashAmount", flashAmount);
 		}
 	}

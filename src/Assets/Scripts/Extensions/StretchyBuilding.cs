@@ -34,7 +34,7 @@ public class StretchyBuilding : MonoBehaviour {
 		}
 		if (childPrefab != null)childPrefab.GetComponent<SpriteRenderer>().sprite = topSprite;
 		buildingHeight = 0;
-		Rebuild();
+		if (rec != null && fillSprite != null)Rebuild();
 	}
 
 	void Rebuild(){
@@ -67,6 +67,11 @@ public class StretchyBuilding : MonoBehaviour {
 	}
 	
 	void Update () {
+		if (rec == null){
+			rec = GetComponent<RectTransform>();
+			sr = GetComponent<SpriteRenderer>();
+		}
+
 		if (childPrefab == null){
 			childPrefab = new GameObject();
 			childPrefab.name = "Top Section";
@@ -74,11 +79,6 @@ public class StretchyBuilding : MonoBehaviour {
 			if (topSprite != null)sr.sprite = topSprite;
 			childPrefab.transform.position = rec.anchoredPosition;;
 			childPrefab.transform.parent = transform;
-		}
-
-		if (rec == null){
-			rec = GetComponent<RectTransform>();
-			sr = GetComponent<SpriteRenderer>();
 		}
 
 		if (rec.rect.height != rectHeight){

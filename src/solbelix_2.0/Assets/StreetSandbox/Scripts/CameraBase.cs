@@ -74,6 +74,7 @@ public class CameraBase : MonoBehaviour {
 	
 	void EndZoomIn(Transform caller){
 		Time.timeScale = zoomTimeScale;
+		isZooming = false;
 		caller.SendMessage("EndZoom", SendMessageOptions.DontRequireReceiver);
 	}
 	void EndZoomOut(Transform caller){
@@ -153,7 +154,7 @@ public class CameraBase : MonoBehaviour {
 			if(zoomProgress < zoomTime){
 				GetComponent<Camera>().orthographicSize= Mathf.Lerp(startSize,targetSize, zoomProgress / zoomTime);
 				zoomProgress += Time.deltaTime;
-				Time.timeScale = Mathf.Lerp(startTimescale, targetTimescale, zoomProgress);
+				Time.timeScale = Mathf.Lerp(startTimescale, targetTimescale, zoomProgress / zoomTime);
 			} else {
 				endZoom(myCaller);
 			}
