@@ -143,7 +143,7 @@ public class IntroManager : MonoBehaviour
 
     Conversation LoadConversation(string conversationID)
     {
-        allConversations.LoadXml(singlePlayerText[(int)LanguageManager.language].text);
+        allConversations.LoadXml(singlePlayerText[LanguageManager.language].text);
 
         XmlSerializer serializer = new XmlSerializer(typeof(Conversation));
 
@@ -160,7 +160,7 @@ public class IntroManager : MonoBehaviour
     //loads all conversations from multiplayer dialogue
     void LoadConversations()
     {
-        allConversations.LoadXml(multiplayerText[(int)LanguageManager.language].text);
+        allConversations.LoadXml(multiplayerText[LanguageManager.language].text);
 
         XmlSerializer serializer = new XmlSerializer(typeof(List<Conversation>));
 

@@ -138,7 +138,7 @@ public class AI : MonoBehaviour {
 	
 	Platform SelectPlatformTarget(Vector2 location, float radius) {
 		location += (Vector2) this.transform.position;
-		Collider2D[] hitColliders = Physics2D.OverlapCircleAll(location, radius, (int) pAvatar.layers);
+		Collider2D[] hitColliders = Physics2D.OverlapCircleAll(location, radius, pAvatar.layers);
 
 		lastCirclePos = location;
 		lastCircleSize = radius;
@@ -206,7 +206,7 @@ public class AI : MonoBehaviour {
 				Debug.DrawLine(movement, origin, color);
 			
 			Vector2 vector = movement - origin;
-			RaycastHit2D hit = Physics2D.Raycast(origin, vector, vector.magnitude, (int) pAvatar.layers);
+			RaycastHit2D hit = Physics2D.Raycast(origin, vector, vector.magnitude, pAvatar.layers);
 			
 			if (hit.transform != null) { 
 			 
@@ -345,7 +345,7 @@ public class AI : MonoBehaviour {
 		foreach (PlayerController p in players) {
 			if (p != pAvatar) {
 				float dist = (p.transform.position - transform.position).magnitude;
-				if ((dist) < minDist) {
+				if (dist < minDist) {
 					minDist = dist;
 					newTarget = p;
 				}
@@ -357,7 +357,7 @@ public class AI : MonoBehaviour {
 	
 	private bool GetSmallObjectTarget() {
 		Vector2 location = (Vector2) this.transform.position + new Vector2(0.4f * pAvatar.Direction, 1.5f);
-		Collider2D[] hitColliders = Physics2D.OverlapCircleAll(location, 1.5f, (int) smallPlatformLayers);
+		Collider2D[] hitColliders = Physics2D.OverlapCircleAll(location, 1.5f, smallPlatformLayers);
 
 		foreach (Collider2D col in hitColliders) {
 			if (col.transform.CompareTag("Dangerous")) {
@@ -439,7 +439,7 @@ public class AI : MonoBehaviour {
 			}
 		}
 		
-		float offset = plat.coll.bounds.extents.x * 0.19999999f;
+		float offset = plat.coll.bounds.extents.x * 0.2f;
 		int ret = 1;
 		if (point.y < plat.transform.position.y)
 			ret = -1;

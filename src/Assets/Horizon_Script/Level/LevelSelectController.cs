@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using TMPro;
 
-public partial class LevelSelectController : MonoBehaviour
+public class LevelSelectController : MonoBehaviour
 {
     public SinglePlayerMap map;
     public float MIN_HEIGHT = 50;

@@ -38,7 +38,7 @@ public class LoadingScreen : MonoBehaviour {
         }
         else
         {
-            options = _loadingTips[(int)LanguageManager.language].text.Split('\n');
+            options = _loadingTips[LanguageManager.language].text.Split('\n');
 
             if (Game.inst.CurrentLoadLevel == 13)
             {
@@ -60,7 +60,7 @@ public class LoadingScreen : MonoBehaviour {
                 _continueArea.SetActive(false);
                 _loadingArea.SetActive(true);
                 Invoke("EndLoading", _loadTime);
-                _headingText.text = _loadingText[(int)LanguageManager.language];
+                _headingText.text = _loadingText[LanguageManager.language];
             }
         }
     }
@@ -70,7 +70,7 @@ public class LoadingScreen : MonoBehaviour {
         _loadingArea.SetActive(false);
         _continueArea.SetActive(true);
         fakeLoadingDone = true;
-        _headingText.text = _readyText[(int)LanguageManager.language];
+        _headingText.text = _readyText[LanguageManager.language];
     }
 
     void Change (int tipIndex)
@@ -81,7 +81,7 @@ public class LoadingScreen : MonoBehaviour {
         if(isManualMode)
         {
             _screenShotArea.sprite = screenTextures[tipIndex];
-            _headingText.text = string.Format(_howToPlayText[(int)LanguageManager.language],(tipIndex+1), options.Length);
+            _headingText.text = string.Format(_howToPlayText[LanguageManager.language],(tipIndex+1), options.Length);
         }
         else
         {

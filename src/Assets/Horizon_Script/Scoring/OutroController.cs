@@ -15,7 +15,7 @@ public class OutroController : MonoBehaviour {
     {
         AudioController.PlayMusic(_audioPrefix + "music");
         textCount = 0;
-        textStrings = _localisedOutroAssets[(int)LanguageManager.language].text.Split('\n');
+        textStrings = _localisedOutroAssets[LanguageManager.language].text.Split('\n');
         SetPanel(0);
         SaveLoad.inst.GameComplete(character);
         TrophyManager.AwardTrophy(_trophyToAward, Game.inst.singlePlayerIndex);

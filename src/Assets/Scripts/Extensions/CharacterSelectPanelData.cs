@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 
-public partial class CharacterSelectPanelData : MonoBehaviour {
+public class CharacterSelectPanelData : MonoBehaviour {
 	public enum SlideDirection{
 		fromLeft = -1,
 		fromRight = 1

@@ -77,7 +77,7 @@ public class StretchyBuilding : MonoBehaviour {
 			childPrefab.name = "Top Section";
 			SpriteRenderer sr = childPrefab.AddComponent<SpriteRenderer>();
 			if (topSprite != null)sr.sprite = topSprite;
-			childPrefab.transform.position = rec.anchoredPosition;;
+			childPrefab.transform.position = rec.anchoredPosition;
 			childPrefab.transform.parent = transform;
 		}
 

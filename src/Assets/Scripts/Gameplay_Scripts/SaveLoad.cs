@@ -48,7 +48,7 @@ public class SaveLoad : MonoBehaviour
         if (inst == null)
         {
             DontDestroyOnLoad(this);
-            inst = this as SaveLoad;
+            inst = this;
         }
         else if(inst != this)
         {

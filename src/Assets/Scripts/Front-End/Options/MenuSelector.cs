@@ -54,7 +54,7 @@ public class MenuSelector : MenuOption {
         }
         else {
             if (translations.Length > 0) {
-                selectorArea.text = translations[(int)LanguageManager.language].options[currentSelectedOption];
+                selectorArea.text = translations[LanguageManager.language].options[currentSelectedOption];
             }
             else {
                 selectorArea.text = options[currentSelectedOption];
@@ -73,7 +73,7 @@ public class MenuSelector : MenuOption {
         }
         else {
             if (translations.Length > 0) {
-                selectorArea.text = translations[(int)LanguageManager.language].options[currentSelectedOption];
+                selectorArea.text = translations[LanguageManager.language].options[currentSelectedOption];
             }
             else {
                 selectorArea.text = options[currentSelectedOption];

@@ -40,7 +40,7 @@ public class Marker : MonoBehaviour {
         _flag.enabled = true;
         _text.enabled = true;
         _flag.sprite = _flagSprites[(int)SinglePlayerProgress.inst.CurrentLevelData().location];
-        _text.text = _locations.levels[(int)SinglePlayerProgress.inst.CurrentLevelData().location].buildingName[(int)LanguageManager.language] +
+        _text.text = _locations.levels[(int)SinglePlayerProgress.inst.CurrentLevelData().location].buildingName[LanguageManager.language] +
             " - " + SinglePlayerProgress.inst.CurrentLevelData().buildingHeight.ToString() + "m";
     }
 

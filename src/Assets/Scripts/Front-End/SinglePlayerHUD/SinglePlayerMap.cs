@@ -16,7 +16,7 @@ public class SinglePlayerMap : MonoBehaviour {
 
     // Use this for initialization
     void Awake() {
-        scaler = base.transform.root.GetComponentInChildren<CanvasScaler>();
+        scaler = transform.root.GetComponentInChildren<CanvasScaler>();
         me = GetComponent<RectTransform>();
 
         pinPoints = new Vector2[_pins.Length];

@@ -63,7 +63,7 @@ public class SinglePlayerProgress : MonoBehaviour {
         playerNameText.text = Game.inst.characters[SaveLoad.inst.SinglePlayerCharacterIndex].name;
         playerNameText.font = Game.inst.players[Game.inst.singlePlayerIndex].fontAsset;
 
-        playerProgressText.text = string.Format(playerProgressText.GetComponent<TranslatableString>()._languageStrings[(int)LanguageManager.language],
+        playerProgressText.text = string.Format(playerProgressText.GetComponent<TranslatableString>()._languageStrings[LanguageManager.language],
             SaveLoad.inst.SinglePlayerProgress+1, currentLevelData.levels.Length);
         playerProgressText.font = Game.inst.players[Game.inst.singlePlayerIndex].fontAsset;
     }

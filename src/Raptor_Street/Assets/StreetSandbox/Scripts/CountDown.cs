@@ -29,7 +29,7 @@ public class CountDown : MonoBehaviour
 	
 
 	void Update () {
-		rect.anchoredPosition = new Vector3(xPos, rect.anchoredPosition.y); ;
+		rect.anchoredPosition = new Vector3(xPos, rect.anchoredPosition.y);
 	}
 
     public void DoBegin(CountdownCallback callBack, CountdownCallback loadCallBack)

@@ -71,7 +71,7 @@ public class CreditsController : MonoBehaviour {
                 //if the line has the # prefix, we use it to set the string for Rich text colouring to create the red headers per title
                 if (line.StartsWith("#")){
 					string[] segs = line.TrimStart('#').Split('\t');
-					newLabel = "<color=#ff4444>" + segs[(int)LanguageManager.language] + "</color>\n";
+					newLabel = "<color=#ff4444>" + segs[LanguageManager.language] + "</color>\n";
                     
 				} else {
 					newLabel += line + '\n';
