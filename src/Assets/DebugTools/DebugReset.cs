@@ -5,7 +5,7 @@ public class DebugReset : MonoBehaviour {
         GameObject v = GameObject.Find("VersionNumber");
         if (v == null)
         {
-            Application.LoadLevel(0);
+            Application.LoadLevel((int)SceneNumbers.sceneNos.GSSplash);
             return;
         }
     }

@@ -23,20 +23,20 @@ public class MainMenuHandler : MonoBehaviour
         }
         else
         {
-            Application.LoadLevel(4);
+            Application.LoadLevel((int)SceneNumbers.sceneNos.CharacterSelectSingle);
         }
     }
 
     public void ContinueGame()
     {
         Game.inst.singlePlayerIndex = parentMenu.MenuOwner;
-        Application.LoadLevel(4);
+        Application.LoadLevel((int)SceneNumbers.sceneNos.CharacterSelectSingle);
     }
 
     public void MultiplayerGame()
     {
         Game.inst.isSinglePlayer = false;
-        Application.LoadLevel(2);
+        Application.LoadLevel((int)SceneNumbers.sceneNos.CharacterSelect);
     }
 
     #region confirmations
@@ -58,7 +58,7 @@ public class MainMenuHandler : MonoBehaviour
         {
             case WarningBox.WarningBoxResult.okay:
                 SaveLoad.inst.SinglePlayerProgress = -1;
-                Application.LoadLevel(4);
+                Application.LoadLevel((int)SceneNumbers.sceneNos.CharacterSelectSingle);
                 break;
             case WarningBox.WarningBoxResult.cancel:
                 parentMenu.menuEnabled = true;
@@ -76,7 +76,7 @@ public class MainMenuHandler : MonoBehaviour
     public void LoadCredits()
     {
         Game.inst.NextBuildingHeight = 0;
-        Application.LoadLevel(19);
+        Application.LoadLevel((int)SceneNumbers.sceneNos.Credits);
     }
 
     public void Quit()

@@ -153,19 +153,19 @@ public class Game : MonoBehaviour
         Time.timeScale = 1f;
 		activePlayers.Clear ();
 		if (inst.isSinglePlayer) {
-			Application.LoadLevel (4);
+			Application.LoadLevel ((int)SceneNumbers.sceneNos.CharacterSelectSingle);
 		} else {
 			Destroy (FindObjectOfType<Game> ().gameObject);
-			Application.LoadLevel (1);
+			Application.LoadLevel ((int)SceneNumbers.sceneNos.SSSplash);
 		}
     }
 
 	public void QuitToCharacterSelect()
 	{
 		if (inst.isSinglePlayer) {
-			Application.LoadLevel (4);
+			Application.LoadLevel ((int)SceneNumbers.sceneNos.CharacterSelectSingle);
 		} else {
-			Application.LoadLevel (2);
+			Application.LoadLevel ((int)SceneNumbers.sceneNos.CharacterSelect);
 		}
 	}
 
@@ -175,7 +175,7 @@ public class Game : MonoBehaviour
     // INGAME
     public void OnLevelWasLoaded(int level)
     {
-        if (level == 5)
+        if (level == (int)SceneNumbers.sceneNos.InGame)
         {
             // Get rematch handle
             inst.currentGame = FindObjectOfType<GameProgress>();
@@ -336,7 +336,7 @@ public class Game : MonoBehaviour
     public void PreRestart()
     {
         activePlayers.Clear();
-        Application.LoadLevel(13);
+        Application.LoadLevel((int)SceneNumbers.sceneNos.LoadingScreen);
     }
 
 	public void Restart()
@@ -347,19 +347,19 @@ public class Game : MonoBehaviour
         TextFlyIn.ResetDelegates();
         
         Application.LoadLevel (currentLoadLevel);
-		Application.LoadLevelAdditive (5);
+		Application.LoadLevelAdditive ((int)SceneNumbers.sceneNos.InGame);
 
 	}
 
     public void LoadInGame()
     {
-        Application.LoadLevelAdditive(5);
+        Application.LoadLevelAdditive((int)SceneNumbers.sceneNos.InGame);
     }
 
     public void LoadHowToPlay()
     {
-        currentLoadLevel = 13;
-        Application.LoadLevel(13);
+        currentLoadLevel = (int)SceneNumbers.sceneNos.LoadingScreen;
+        Application.LoadLevel((int)SceneNumbers.sceneNos.LoadingScreen);
     }
 
     public void LoadOutro(int index)

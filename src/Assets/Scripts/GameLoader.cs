@@ -14,6 +14,6 @@ public class GameLoader : MonoBehaviour
 
     public void Load()
     {
-        async = Application.LoadLevelAdditiveAsync(14);
+        async = Application.LoadLevelAdditiveAsync((int)SceneNumbers.sceneNos.GameController);
     }
 }

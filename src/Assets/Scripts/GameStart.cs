@@ -7,8 +7,8 @@ public class GameStart : MonoBehaviour {
         // We have to do this awake call since it can be called after start from Game depending on execution order
         if(Game.inst != null)
         {
-            FakeOnLevelLoaded(5);
-            Game.inst.OnLevelWasLoaded(5);
+            FakeOnLevelLoaded((int)SceneNumbers.sceneNos.InGame);
+            Game.inst.OnLevelWasLoaded((int)SceneNumbers.sceneNos.InGame);
         }
     }
 

@@ -193,7 +193,7 @@ public class LevelSelectController : MonoBehaviour
         if (FrontEndInput.inst.GetAnyCancelButton())
         {
             Game.inst.AutoAddChars = true;
-            Application.LoadLevel(2);
+            Application.LoadLevel((int)SceneNumbers.sceneNos.CharacterSelect);
         }
     }
 }

@@ -23,7 +23,7 @@ public class LoadLevels : MonoBehaviour {
             yield return null;
         }
         yield return async;
-        Application.LoadLevelAdditive(5);
+        Application.LoadLevelAdditive((int)SceneNumbers.sceneNos.InGame);
         foreach (GameObject g in _loadingScreen)
         {
             Destroy(g);

@@ -40,7 +40,7 @@ public class LoadingScreen : MonoBehaviour {
         {
             options = _loadingTips[LanguageManager.language].text.Split('\n');
 
-            if (Game.inst.CurrentLoadLevel == 13)
+            if (Game.inst.CurrentLoadLevel == (int)SceneNumbers.sceneNos.LoadingScreen)
             {
                 isManualMode = true;
                 fakeLoadingDone = true;
@@ -97,7 +97,7 @@ public class LoadingScreen : MonoBehaviour {
             {
                 if (currentTip == options.Length - 1)
                 {
-                    Application.LoadLevel(1);
+                    Application.LoadLevel((int)SceneNumbers.sceneNos.SSSplash);
                 }
                 else
                 {
@@ -113,7 +113,7 @@ public class LoadingScreen : MonoBehaviour {
         if (isManualMode && FrontEndInput.inst.GetAnyCancelButton())
         {
             Resources.UnloadUnusedAssets();
-            Application.LoadLevel(1);
+            Application.LoadLevel((int)SceneNumbers.sceneNos.SSSplash);
         }
     }
 }

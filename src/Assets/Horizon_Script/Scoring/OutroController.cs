@@ -57,7 +57,7 @@ public class OutroController : MonoBehaviour {
 
             if (panelCount == _panels.Length)
             {
-                Application.LoadLevel(1);
+                Application.LoadLevel((int)SceneNumbers.sceneNos.SSSplash);
             }
             else
             {

@@ -304,7 +304,7 @@ public class CharacterSelect : MonoBehaviour {
 					RemovePlayer(i);
 				}else if (ingameCount == 0 && !Game.inst.isSinglePlayer ){
 					AudioController.Play("menu_cancel");
-					Application.LoadLevel(1);
+					Application.LoadLevel((int)SceneNumbers.sceneNos.SSSplash);
 				}
 			}
 
@@ -372,6 +372,6 @@ public class CharacterSelect : MonoBehaviour {
 
 		Game.inst.selectedCount = selectedCount;
 
-		Application.LoadLevel(11);
+		Application.LoadLevel((int)SceneNumbers.sceneNos.LevelSelect);
 	}
 }

@@ -87,7 +87,7 @@ public class SinglePlayerProgress : MonoBehaviour {
                 characterSelect.RemoveCharacter(Game.inst.singlePlayerIndex);
             }
             else {
-                Application.LoadLevel(1);
+                Application.LoadLevel((int)SceneNumbers.sceneNos.SSSplash);
             }
         }
     }

@@ -115,6 +115,6 @@ public class CreditsController : MonoBehaviour {
 	void LoadMainMenu () {
 
 		AudioController.StopMusic ();
-        Application.LoadLevel(1);
+        Application.LoadLevel((int)SceneNumbers.sceneNos.SSSplash);
     }
 }

@@ -5,6 +5,6 @@ public class LoadAudioController : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		Debug.Log ("Loading Audio Controller");
-		Application.LoadLevelAdditive (3);
+		Application.LoadLevelAdditive ((int)SceneNumbers.sceneNos.AudioController);
 	}
 }

@@ -15,7 +15,7 @@ public class MusicPlayer : MonoBehaviour {
         if (Game.inst.videoMode)
         {
             AudioController.StopMusic();
-        } else if (level == 2 || level == 4)
+        } else if (level == (int)SceneNumbers.sceneNos.CharacterSelect || level == (int)SceneNumbers.sceneNos.CharacterSelectSingle)
         {
             AudioController.PlayMusic("Character Select Music");
         }
