@@ -1,4 +1,4 @@
-// Front end: save data, controls, menus, the main and pause menus, attract mode (J1-J4, J16, J19).
+// Front end: save data, controls, menus, the main and pause menus, attract mode.
 using System;
 using System.Linq;
 using Steamworks;
@@ -50,7 +50,7 @@ public class FrontEndTests : GameTest
 	static void Overlay(byte active) { Callback<GameOverlayActivated_t>.Raise(new GameOverlayActivated_t { m_bActive = active }); }
 
 	[Fact]
-	public void J1_SaveData_PersistsAcrossRestart()
+	public void SaveData_PersistsAcrossRestart()
 	{
 		Load(0, 1);
 		Host.Frame();
@@ -119,7 +119,7 @@ public class FrontEndTests : GameTest
 	}
 
 	[Fact]
-	public void J2_Controls_JoinReadPerPlayerOverlayBlocks()
+	public void Controls_JoinReadPerPlayerOverlayBlocks()
 	{
 		SteamManager.Initialized = true;
 		Load(0, 1, 2);
@@ -137,7 +137,7 @@ public class FrontEndTests : GameTest
 	}
 
 	[Fact]
-	public void J3_Menus_SelectChangeActivateSubMenu()
+	public void Menus_SelectChangeActivateSubMenu()
 	{
 		Load(0, 1);
 		Host.Frame();
@@ -213,7 +213,7 @@ public class FrontEndTests : GameTest
 	[InlineData("HOW TO PLAY", 13)]
 	[InlineData("CREDITS", 19)]
 	[InlineData("QUIT", 1)]
-	public void J4_MainMenu_Actions(string option, int level)
+	public void MainMenu_Actions(string option, int level)
 	{
 		Campaign();
 		Press(KeyCode.Return);
@@ -244,7 +244,7 @@ public class FrontEndTests : GameTest
 	}
 
 	[Fact]
-	public void J16_PauseMenu_OwnerPausesResumesRestartAsks()
+	public void PauseMenu_OwnerPausesResumesRestartAsks()
 	{
 		PauseMenu pause = Match();
 		Press(KeyCode.Space); // player 2 pauses
@@ -286,7 +286,7 @@ public class FrontEndTests : GameTest
 	}
 
 	[Fact]
-	public void J19_AttractMode_IdleStartsAiMatchButtonEnds()
+	public void AttractMode_IdleStartsAiMatchButtonEnds()
 	{
 		Load(0, 1);
 		Host.Run(29f);

@@ -1,4 +1,4 @@
-// J11-J13: players moving and fighting, the AI opponents, and the collapsing building, in a live match.
+// Players moving and fighting, the AI opponents, and the collapsing building, in a live match.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -49,7 +49,7 @@ public class GameplayTests : GameTest
 	static Platform Floor { get { return Game.inst.floor.GetComponent<Platform>(); } }
 
 	[Fact]
-	public void J11_PlayerControlAndCombat_WalkStrikeSlamChargeFlipLandAndKill()
+	public void PlayerControlAndCombat_WalkStrikeSlamChargeFlipLandAndKill()
 	{
 		PlayerController[] p = Match(AILevel.hard, false, false);
 		PlayerController a = p[0], b = p[1];
@@ -110,7 +110,7 @@ public class GameplayTests : GameTest
 	}
 
 	[Fact]
-	public void J12_AIOpponents_ClimbOntoPlatformsAndStrikeNearPlayers()
+	public void AIOpponents_ClimbOntoPlatformsAndStrikeNearPlayers()
 	{
 		PlayerController[] p = Match(AILevel.hard, true, true, true, true);
 		float[] best = new float[p.Length];
@@ -131,7 +131,7 @@ public class GameplayTests : GameTest
 	}
 
 	[Fact]
-	public void J13_CollapsingBuilding_SectionsRiseFallTurnBounceAndStrike()
+	public void CollapsingBuilding_SectionsRiseFallTurnBounceAndStrike()
 	{
 		PlayerController[] p = Match(AILevel.hard, false, false);
 		PlayerController a = p[0], b = p[1];

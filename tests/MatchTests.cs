@@ -1,4 +1,4 @@
-// J9 match set-up, J10 round flow, J14 cameras, J15 HUD and indicators; then the round-end rules, screen-outs and sudden death, the campaign's end and split screen.
+// Match set-up, round flow, cameras, HUD and indicators; then the round-end rules, screen-outs and sudden death, the campaign's end and split screen.
 using System;
 using System.Linq;
 using TMPro;
@@ -62,7 +62,7 @@ public class MatchTests : GameTest
 	}
 
 	[Fact]
-	public void J9_MatchSetUp_EachChosenPlayerGetsHudIndicatorColourAndStart()
+	public void MatchSetUp_EachChosenPlayerGetsHudIndicatorColourAndStart()
 	{
 		PlayerController[] p = Match(1, 2, 3, false);
 		Host.Frame();
@@ -87,7 +87,7 @@ public class MatchTests : GameTest
 	}
 
 	[Fact]
-	public void J10_RoundFlow_IntrosFightWinsNextRoundsAndMatchWon()
+	public void RoundFlow_IntrosFightWinsNextRoundsAndMatchWon()
 	{
 		SteamManager.Initialized = true;
 		PlayerController[] p = Match(1, 1, 2, false);
@@ -143,7 +143,7 @@ public class MatchTests : GameTest
 	}
 
 	[Fact]
-	public void J14_Cameras_FollowAndClampToTheBuildingShakeParallaxAndZoomOnWin()
+	public void Cameras_FollowAndClampToTheBuildingShakeParallaxAndZoomOnWin()
 	{
 		PlayerController[] p = Match(2, 0, 1, false);
 		RectTransform layer = GameObject.Find("Skyline").GetComponent<RectTransform>();
@@ -172,7 +172,7 @@ public class MatchTests : GameTest
 	}
 
 	[Fact]
-	public void J15_Hud_BarsFollowThePlayerWinMarkersMaxDeadCrossAndMetres()
+	public void Hud_BarsFollowThePlayerWinMarkersMaxDeadCrossAndMetres()
 	{
 		PlayerController[] p = Match(2, 0, 2);
 		HUDBehaviourSlim h0 = p[0].playerSetup.HudInstance, h1 = p[1].playerSetup.HudInstance;

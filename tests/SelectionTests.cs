@@ -1,4 +1,4 @@
-// J5-J8: character select (scene 2), single player (4), level select (11), loading screen (13).
+// Character select (scene 2), single player (4), level select (11), loading screen (13).
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -52,7 +52,7 @@ public class SelectionTests : GameTest
 	Img Face(int mask) { return progress.selectStage._nextBox._maskZones[mask].GetChild(0).GetComponent<Img>(); }
 
 	[Fact]
-	public void J5_CharacterSelect_PlayerJoinsPicksAndSetsUpAIGame()
+	public void CharacterSelect_PlayerJoinsPicksAndSetsUpAIGame()
 	{
 		Boot(false);
 		Open(2);
@@ -88,7 +88,7 @@ public class SelectionTests : GameTest
 	}
 
 	[Fact]
-	public void J6_LevelSelect_PicksCityAndHeightAndLoads()
+	public void LevelSelect_PicksCityAndHeightAndLoads()
 	{
 		Boot();
 		G.selectedCount = 2;
@@ -108,7 +108,7 @@ public class SelectionTests : GameTest
 	}
 
 	[Fact]
-	public void J7_LoadingScreen_ShowsTipThenJumpStartsMatch()
+	public void LoadingScreen_ShowsTipThenJumpStartsMatch()
 	{
 		Boot(false);
 		G.players[0].InGame = G.players[1].InGame = true;
@@ -131,7 +131,7 @@ public class SelectionTests : GameTest
 	}
 
 	[Fact]
-	public void J7_HowToPlay_PagesStepThroughBackToMenu()
+	public void HowToPlay_PagesStepThroughBackToMenu()
 	{
 		Boot(false);
 		G.LoadHowToPlay();
@@ -147,7 +147,7 @@ public class SelectionTests : GameTest
 	}
 
 	[Fact]
-	public void J8_SinglePlayer_NewCampaignPicksCharacterAndStartsStage()
+	public void SinglePlayer_NewCampaignPicksCharacterAndStartsStage()
 	{
 		Boot();
 		SaveLoad.inst.InitialSave();

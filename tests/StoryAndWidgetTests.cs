@@ -38,7 +38,7 @@ public class StoryAndWidgetTests : GameTest
 	}
 
 	[Fact]
-	public void J17_PreFightConversation_RunsLineByLineWithMoodsThenStartsTheRound()
+	public void PreFightConversation_RunsLineByLineWithMoodsThenStartsTheRound()
 	{
 		IntroManager m = Match(false, 0, 1, 0, 1);
 		RoundIntro round = Object.FindObjectOfType<RoundIntro>();
@@ -76,7 +76,7 @@ public class StoryAndWidgetTests : GameTest
 	}
 
 	[Fact]
-	public void J18_OutroAndCredits_SlidesSaveAndAwardThenCreditsRollBackToMenu()
+	public void OutroAndCredits_SlidesSaveAndAwardThenCreditsRollBackToMenu()
 	{
 		SteamManager.Initialized = true;
 		Load(0, 1);
@@ -165,7 +165,7 @@ public class StoryAndWidgetTests : GameTest
 	}
 
 	[Fact]
-	public void J20_AudioAndSplash_MovieThenMenuMusicAndInGameMusic()
+	public void AudioAndSplash_MovieThenMenuMusicAndInGameMusic()
 	{
 		Load(0);
 		Host.Frame();
@@ -226,7 +226,7 @@ public class StoryAndWidgetTests : GameTest
 	}
 
 	[Fact]
-	public void J21_DebugTools_SceneStartedAloneGoesToBootAndDrawingRuns()
+	public void DebugTools_SceneStartedAloneGoesToBootAndDrawingRuns()
 	{
 		Load(19);
 		Assert.Equal(0, Application.loadedLevel);
@@ -252,7 +252,7 @@ public class StoryAndWidgetTests : GameTest
 	static TextMeshProUGUI PressStart { get { return GameObject.Find("Press Start").GetComponentInChildren<TextMeshProUGUI>(); } }
 
 	[Fact]
-	public void J22_Widgets_FlashCountDownStretchAndButtonSprites()
+	public void Widgets_FlashCountDownStretchAndButtonSprites()
 	{
 		Load(0, 1);
 		Assert.False(PressStart.enabled);
