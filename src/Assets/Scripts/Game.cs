@@ -52,7 +52,7 @@ public class Game : MonoBehaviour
 
     public int _defaultNumRounds = 3;
 
-    // Keeps track of the alive numberAlivessss
+    // Keeps track of the number of players alive
     private int aliveCount;
     public int AliveCount { get { return aliveCount; } }
 

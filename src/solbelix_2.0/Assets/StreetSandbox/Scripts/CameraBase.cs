@@ -125,9 +125,9 @@ public class CameraBase : MonoBehaviour {
 
     public Vector3 OffsetTargetPosition(Vector3 pos)
     {
-        float estZ = CameraBounds().extents.x;
+        float halfWidth = CameraBounds().extents.x;
         float estX = Ground.XOffset(pos.y);
-        return new Vector3(Mathf.Clamp(pos.x, -Ground.XExtents() + estX + estZ, Ground.XExtents() + estX - estZ),
+        return new Vector3(Mathf.Clamp(pos.x, -Ground.XExtents() + estX + halfWidth, Ground.XExtents() + estX - halfWidth),
             Mathf.Max(pos.y + m_cameraOffset.y, Ground.basePos + GetComponent<Camera>().orthographicSize),
             m_cameraOffset.z);
     }
