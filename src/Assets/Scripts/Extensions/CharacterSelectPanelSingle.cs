@@ -21,8 +21,7 @@ public class CharacterSelectPanelSingle : CharacterSelectPanelData {
 	public override void Select(int charIndex){
 		SaveLoad.inst.SinglePlayerProgress = 0;
 		SaveLoad.inst.SinglePlayerCharacterIndex = currentCharacter;
-		TweenCallback callBack = new TweenCallback(FadeCallBack);
 		flashAmount = 1;
-		StartFade(callBack);
+		StartFade(FadeCallBack);
 	}
 }

@@ -47,11 +47,10 @@ public class Marker : MonoBehaviour {
     public void PlaceAndExpand(Vector3 position) {
         Sequence seq = DOTween.Sequence();
         _marker.enabled = true; //show the marker
-        TweenCallback callback = new TweenCallback(ShowFlagAndText); //set up callback
         //animate the connector
         seq.Append(_connector.DOSizeDelta(targetConnectorSize, .2f, false));
         seq.Append(_box.DOSizeDelta(targetBoxSize, .5f, false));
-        seq.AppendCallback(callback);
+        seq.AppendCallback(ShowFlagAndText);
     }
 
 }

@@ -30,11 +30,10 @@ public class SinglePlayerStage : MonoBehaviour {
     public void ShowStage() {
         _marker.Clear();
 
-        TweenCallback callback = new TweenCallback(CallBack);
         if (SaveLoad.inst.SinglePlayerProgress != 0) {
             _map.JumpToPosition((int)SinglePlayerProgress.inst.currentLevelData.levels[SaveLoad.inst.SinglePlayerProgress-1].location);
         }
-        _map.CenterOnLocation((int)SinglePlayerProgress.inst.CurrentLevelData().location, callback, out markerPos);
+        _map.CenterOnLocation((int)SinglePlayerProgress.inst.CurrentLevelData().location, CallBack, out markerPos);
 
     }
 

@@ -8,8 +8,7 @@ public class SimpleAudioPlay : MonoBehaviour {
     {
         //play the audio clip
         AudioObject audioObject =  new PoolableReference<AudioObject>(AudioController.Play(audioClipName)).Get();
-        AudioObject.AudioEventDelegate callback = new AudioObject.AudioEventDelegate(PlayMusicOnComplete);
-        audioObject.completelyPlayedDelegate = callback;
+        audioObject.completelyPlayedDelegate = PlayMusicOnComplete;
 	}
 
     //when our audio object is completed, thanks the function above, we play the music
